@@ -16,7 +16,7 @@ namespace RocketXNA
     /// <summary>
     /// This is the main type for your game
     /// </summary>
-    public class RocketXNA : Microsoft.Xna.Framework.Game
+    public partial class RocketXNA : Microsoft.Xna.Framework.Game
     {
         protected override void Update(GameTime gameTime)
         {

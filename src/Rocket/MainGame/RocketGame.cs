@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 using System.Xml.Serialization;
@@ -115,7 +114,8 @@ namespace RocketXNA
         {
             Normal,
             hScroll,
-            vScroll
+            vScroll,
+            None
         };
 
         public enum levelType
@@ -123,6 +123,30 @@ namespace RocketXNA
             Stationary,
             Scrolling,
             ScrollingBossStage
+        };
+
+        public enum levels
+        {
+            Level1 = 1, Level2, Level3, Level4, Level5, Level6, Level7, Level8, Level9, Level10,
+            Level11, Level12, Level13, Level14, Level15, Level16, Level17, Level18, Level19, Level20
+        };
+
+        /// <summary>
+        /// the byte handed to new Enemy(...) for each kind of enemy
+        /// </summary>
+        public enum enemyTypes
+        {
+            redSlow = 0,
+            blueFast = 1,
+            purpleComplex = 2,
+            greenSpinner = 3,
+            redBoss = 4,
+            greenBoss = 5,
+            purpleBoss = 6,
+            blueMine = 7,
+            purpleMine = 8,
+            greenMine = 9,
+            RedfinalBoss = 10
         };
 
         public static levelType lastLevelType = levelType.Stationary;
@@ -172,6 +196,7 @@ namespace RocketXNA
             ConfirmPurchase,
             StageSelectScreen,
             ExtrasScreen,
+            None,
         };
 
 

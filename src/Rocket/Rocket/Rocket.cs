@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using System.IO;
-using Microsoft.Xna.Framework.Net;
 using System.Xml.Serialization;
 
 using RocketXNA;

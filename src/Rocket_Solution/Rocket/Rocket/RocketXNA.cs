@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using System.Threading;
 #endregion
@@ -98,7 +97,7 @@ namespace RocketXNA
 
                                                 fadeColor = Color.White;
 
-                                                if (currentBGstate == transitionState.Normal)
+                                                if (currentBGstate == bgState.Normal)
                                                 {
                                                     //Draw background static image
                                                     spriteBatch.Draw(backgroundTexture, new Rectangle(0, 0, 1280, 720), new Rectangle(0, 0, 1280, 720), Color.White);
@@ -1523,7 +1522,7 @@ namespace RocketXNA
                                 spriteBatch.Begin();
 
                                 //Clear screen
-                                this.spriteBatch.GraphicsDevice.Clear(Color.White);
+                                spriteBatch.GraphicsDevice.Clear(Color.White);
 
                                 spriteBatch.Draw(menuTexture, safeBounds, Color.White);
 

@@ -1,0 +1,44 @@
+// Stand-in for XNA's Microsoft.Xna.Framework.GamerServices.SignedInGamer (a gamer signed in on a controller),
+// which MonoGame does not provide. Nobody is ever signed in, so the events are never raised.
+using System;
+
+namespace Microsoft.Xna.Framework.GamerServices
+{
+    public class SignedInGamer : Gamer
+    {
+        internal SignedInGamer()
+        {
+        }
+
+        // never raised: handlers are accepted and dropped
+        public static event EventHandler<SignedInEventArgs> SignedIn
+        {
+            add { }
+            remove { }
+        }
+
+        // never raised: handlers are accepted and dropped
+        public static event EventHandler<SignedOutEventArgs> SignedOut
+        {
+            add { }
+            remove { }
+        }
+
+        // the same collection as Gamer.SignedInGamers
+        public new static SignedInGamerCollection SignedInGamers
+        {
+            get { return Gamer.SignedInGamers; }
+        }
+
+        public PlayerIndex PlayerIndex { get; }
+
+        public bool IsSignedInToLive { get; }
+
+        public GamerPrivileges Privileges { get; } = new GamerPrivileges();
+
+        // there is no profile to fetch
+        public void GetProfile()
+        {
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RocketXNA.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void GameLoadsItsContentPlaysTheSplashAndReachesThePressAScreen()
+        {
+            using (GameSession game = new GameSession(GameSession.NewSaveFolder()))
+            {
+                Assert.Equal(RocketXNA.GameState.SplashScreen, game.State);
+                Assert.Equal(66, RocketXNA.sprites.Count);
+
+                // the splash lasts as long as its video, then ends by itself
+                game.Frames(30);
+                Assert.Equal(RocketXNA.GameState.SplashScreen, game.State);
+                Assert.True(game.Until(() => game.State == RocketXNA.GameState.GetControllingPlayer, 600));
+
+                game.Press(Microsoft.Xna.Framework.Input.Keys.A);
+                Assert.Equal(RocketXNA.GameState.MainMenu, game.State);
+            }
+        }
+    }
+}
