@@ -110,9 +110,9 @@ namespace RocketXNA
                         SpriteRefinv = 34;
                         Health = 15;
                         value = 5000;
-                        Speed = 1.5f;
-                        bulletType = 4;
-                        fireRate = 1f;
+                        Speed = 1f;
+                        bulletType = 1;
+                        fireRate = 1.5f;
                         Death_SoundEffectName = @"BombExplosion";
 
                         segments = new List<body_segment>();
@@ -120,7 +120,7 @@ namespace RocketXNA
                         {
                             body_segment segment = new body_segment();
                             segment.SpriteRef = 17;
-                            segment.Health = segment.MaxHealth;
+                            segment.Health = 5;
                             segments.Add(segment);
                         }
                         break;
@@ -256,17 +256,18 @@ namespace RocketXNA
                     yDir = 1;
             }
 
-            //segments follow the head, each one behind the one before
+            //segments follow the head, each one behind the one before, the first just outside the head
             if (segments != null)
             {
                 for (int i = 0; i < segments.Count; i++)
                 {
                     Vector2 leader = (i == 0) ? Position : segments[i - 1].Position;
+                    float spacing = (i == 0) ? halfWidth + 24 : 32;
                     Vector2 toLeader = leader - segments[i].Position;
-                    if (toLeader.Length() > 32)
+                    if (toLeader.Length() != spacing)
                     {
                         toLeader.Normalize();
-                        segments[i].Position = leader - toLeader * 32;
+                        segments[i].Position = leader - toLeader * spacing;
                     }
                     segments[i].Rotation += 2 * elapsed;
                     if (segments[i].damageTimer > 0)

@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -19,20 +21,52 @@ namespace RocketXNA.Tests
         private readonly object platform;
         private readonly PropertyInfo isActive;
 
+        // the game's statics as the process launched with them
+        private static Dictionary<FieldInfo, object> launchState;
+
         public GameSession(string saveFolder, bool paid = false)
         {
             // the storage stand-in keeps its containers under the local application data folder
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", saveFolder);
             Guide.SimulateTrialMode = !paid;
 
-            // the game's statics as a fresh process has them
-            typeof(RocketXNA).TypeInitializer.Invoke(null, null);
+            RestoreLaunchState();
 
             Game = new RocketXNA();
             keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
             isActive = platform.GetType().GetProperty("IsActive", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             Frame();
+        }
+
+        /// <summary>
+        /// Puts the game's statics back as a fresh process has them (the first call keeps a copy)
+        /// </summary>
+        private static void RestoreLaunchState()
+        {
+            if (launchState == null)
+            {
+                launchState = typeof(RocketXNA).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                    .ToDictionary(f => f, f => Copy(f.GetValue(null)));
+                return;
+            }
+            foreach (KeyValuePair<FieldInfo, object> field in launchState)
+                field.Key.SetValue(null, Copy(field.Value));
+        }
+
+        private static object Copy(object value)
+        {
+            if (value is Array)
+                return ((Array)value).Clone();
+            if (value is IList)
+            {
+                IList copy = (IList)Activator.CreateInstance(value.GetType());
+                foreach (object item in (IList)value)
+                    copy.Add(item);
+                return copy;
+            }
+            return value;
         }
 
         public static string NewSaveFolder()
@@ -136,22 +170,28 @@ namespace RocketXNA.Tests
         }
 
         /// <summary>
-        /// Steers under the first enemy (or a segment of it) and fires, until the condition holds
+        /// Steers under the first enemy (or its last segment), aiming ahead of it, and fires until the condition holds
         /// </summary>
-        public bool FightUntil(Func<bool> condition, int maxFrames)
+        public bool FightUntil(Func<bool> condition, int maxFrames, Action eachFrame = null)
         {
-            return Until(condition, maxFrames, () =>
+            bool done = Until(condition, maxFrames, () =>
             {
+                if (eachFrame != null)
+                    eachFrame();
                 float target = Ship.Position.X;
                 if (RocketXNA.enemies.Count > 0)
                 {
                     Enemy enemy = RocketXNA.enemies[0];
-                    target = (enemy.segments != null && enemy.segments.Count > 0) ? enemy.segments[0].Position.X : enemy.Position.X;
+                    Vector2 aim = (enemy.segments != null && enemy.segments.Count > 0) ? enemy.segments[enemy.segments.Count - 1].Position : enemy.Position;
+                    target = aim.X + enemy.xDir * enemy.Speed * Math.Max(0, Ship.Position.Y - aim.Y) / 3.5f;
                 }
                 Hold(Keys.Left, target < Ship.Position.X - 8);
                 Hold(Keys.Right, target > Ship.Position.X + 8);
                 Hold(Keys.A, State == RocketXNA.GameState.Play && !keys.Contains(Keys.A));
             });
+            keys.Clear();
+            Frame();
+            return done;
         }
 
         public void Dispose()

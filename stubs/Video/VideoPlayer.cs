@@ -9,9 +9,10 @@ namespace Microsoft.Xna.Framework.Media
 {
     public sealed class VideoPlayer
     {
-        static VideoPlayer()
+        public VideoPlayer()
         {
             // MGCB's VideoProcessor names MonoGame's reader in the .xnb; let the stand-in's reader take it
+            // (registered per game: MonoGame clears the type creators when a game is disposed)
             ContentTypeReaderManager.AddTypeCreator("Microsoft.Xna.Framework.Content.VideoReader", () => new VideoReader());
         }
 
