@@ -87,11 +87,12 @@ namespace RocketXNA.Tests
         }
 
         /// <summary>
-        /// One frame with the window focused, as under a window manager
+        /// One frame (a single update of 1/60 s, however busy the machine) with the window focused, as under a window manager
         /// </summary>
         public void Frame()
         {
             isActive.SetValue(platform, true);
+            Game.ResetElapsedTime();
             Game.RunOneFrame();
         }
 
