@@ -203,15 +203,6 @@ namespace RocketXNA
 
             if (device == null)
                 return;
-
-            if (!device.IsConnected)
-            {
-                //the device went away: give up reading and saving until a new one is selected
-                device = null;
-                HasReadFile = true;
-                SaveSoon = false;
-                return;
-            }
             #endregion
 
             #region read and save
@@ -227,28 +218,22 @@ namespace RocketXNA
             containerResult = null;
 
             bool changed = false;
-            try
+            if (!HasReadFile)
             {
-                if (!HasReadFile)
-                {
-                    //scores set before the read are kept: write the merged table
-                    if (highscores.Count > 0)
-                        SaveSoon = true;
+                //scores set before the read are kept: write the merged table
+                if (highscores.Count > 0)
+                    SaveSoon = true;
 
-                    ReadHighscores(container);
-                    HasReadFile = true;
-                    changed = true;
-                }
-                if (SaveSoon)
-                {
-                    WriteHighscores(container);
-                    SaveSoon = false;
-                }
+                ReadHighscores(container);
+                HasReadFile = true;
+                changed = true;
             }
-            finally
+            if (SaveSoon)
             {
-                container.Dispose();
+                WriteHighscores(container);
+                SaveSoon = false;
             }
+            container.Dispose();
             #endregion
 
             if (changed)
@@ -288,44 +273,12 @@ namespace RocketXNA
             if (!container.FileExists(HighscoreFilename))
                 return;
 
-            Highscore[] saved = null;
             Stream stream = container.OpenFile(HighscoreFilename, FileMode.Open);
-            try
-            {
-                XmlSerializer serializer = new XmlSerializer(typeof(Highscore[]));
-                saved = (Highscore[])serializer.Deserialize(stream);
-            }
-            catch (InvalidOperationException)
-            {
-                //an unreadable file counts as an empty table; the next save replaces it
-                saved = null;
-            }
-            finally
-            {
-                stream.Close();
-            }
+            XmlSerializer serializer = new XmlSerializer(typeof(Highscore[]));
+            highscores.AddRange((Highscore[])serializer.Deserialize(stream));
+            stream.Close();
 
-            if (saved == null)
-                return;
-
-            foreach (Highscore h in saved)
-            {
-                if (h != null && !Contains(h))
-                    highscores.Add(h);
-            }
             highscores.Sort(CompareScores);
-        }
-
-        //true if the same score is in the table already (a table read again after a new device)
-        private bool Contains(Highscore score)
-        {
-            foreach (Highscore h in highscores)
-            {
-                if (h.Gamer == score.Gamer && h.Score == score.Score &&
-                    h.When == score.When && h.Message == score.Message)
-                    return true;
-            }
-            return false;
         }
 
         //write the whole table, replacing the saved file
@@ -335,15 +288,9 @@ namespace RocketXNA
                 container.DeleteFile(HighscoreFilename);
 
             Stream stream = container.CreateFile(HighscoreFilename);
-            try
-            {
-                XmlSerializer serializer = new XmlSerializer(typeof(Highscore[]));
-                serializer.Serialize(stream, highscores.ToArray());
-            }
-            finally
-            {
-                stream.Close();
-            }
+            XmlSerializer serializer = new XmlSerializer(typeof(Highscore[]));
+            serializer.Serialize(stream, highscores.ToArray());
+            stream.Close();
         }
         #endregion
     }
