@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -17,16 +16,12 @@ namespace RocketXNA
         public List<Text> texts = new List<Text>();
 
         SpriteBatch spriteBatch;
-
-        //set when the game shuts down: it disposes its components itself then
-        bool gameExiting;
         #endregion
 
         public TextManager(Game game)
             : base(game)
         {
             Global = this;
-            game.Exiting += Game_Exiting;
         }
 
         //A manager added after the game has initialized is initialized (and so loaded) by Components.Add
@@ -81,11 +76,6 @@ namespace RocketXNA
             base.Draw(gameTime);
         }
 
-        void Game_Exiting(object sender, EventArgs e)
-        {
-            gameExiting = true;
-        }
-
         /// <summary>
         /// Takes the manager out of the game's components and drops its texts.
         /// Safe to call more than once.
@@ -94,14 +84,7 @@ namespace RocketXNA
         {
             if (disposing)
             {
-                Game.Exiting -= Game_Exiting;
-
-                //while the game disposes its components it walks the list itself:
-                //removing this one then would make it skip the next
-                if (!gameExiting)
-                {
-                    Game.Components.Remove(this);
-                }
+                Game.Components.Remove(this);
 
                 texts.Clear();
 
