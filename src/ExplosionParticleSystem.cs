@@ -23,7 +23,6 @@ namespace RocketXNA
 
         private static Random random = new Random();
 
-        public particleSystemType systemType;
         public Vector2 Position;
         public int SpriteRef;
         public Color color = Color.White;
@@ -32,7 +31,6 @@ namespace RocketXNA
         public ExplosionParticleSystem(Vector2 position, particleSystemType type)
         {
             Position = position;
-            systemType = type;
 
             switch (type)
             {

@@ -14,8 +14,6 @@ namespace Microsoft.Xna.Framework.Storage
             this.folder = folder;
         }
 
-        public bool IsDisposed { get; private set; }
-
         public bool FileExists(string file)
         {
             return File.Exists(PathOf(file));
@@ -23,13 +21,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         public Stream OpenFile(string file, FileMode mode)
         {
-            string path = PathOf(file);
-            if (mode != FileMode.Open && mode != FileMode.Truncate)
-            {
-                // modes that may make the file also make its folder
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-            }
-            return new FileStream(path, mode);
+            return new FileStream(PathOf(file), mode);
         }
 
         public Stream CreateFile(string file)
@@ -42,18 +34,14 @@ namespace Microsoft.Xna.Framework.Storage
             File.Delete(PathOf(file));
         }
 
+        // the folder is all there is to a container: nothing to close
         public void Dispose()
         {
-            IsDisposed = true;
         }
 
-        // where a file of this container lives; a disposed container can no longer be used
+        // where a file of this container lives
         private string PathOf(string file)
         {
-            if (IsDisposed)
-            {
-                throw new ObjectDisposedException("StorageContainer");
-            }
             return Path.Combine(folder, file);
         }
     }

@@ -21,9 +21,8 @@ namespace Microsoft.Xna.Framework.Media
         // Time since Play; not running when stopped
         Stopwatch playTime = new Stopwatch();
 
-        // The black frame, made for the video it is sized for
+        // The black frame of the video
         Texture2D frame;
-        Video frameVideo;
 
         // Kept only: the blank video has no sound
         public float Volume { get; set; }
@@ -53,23 +52,13 @@ namespace Microsoft.Xna.Framework.Media
 
         public Texture2D GetTexture()
         {
-            if (video == null)
+            if (frame == null)
             {
-                throw new InvalidOperationException("No video has been played.");
-            }
-
-            if (frame == null || frameVideo != video)
-            {
-                // A texture needs at least one pixel each way, even for a video of no size
-                int width = Math.Max(1, video.Width);
-                int height = Math.Max(1, video.Height);
-                Color[] black = new Color[width * height];
+                Color[] black = new Color[video.Width * video.Height];
                 Array.Fill(black, Color.Black);
 
-                frame?.Dispose();
-                frame = new Texture2D(video.GraphicsDevice, width, height);
+                frame = new Texture2D(video.GraphicsDevice, video.Width, video.Height);
                 frame.SetData(black);
-                frameVideo = video;
             }
             return frame;
         }
