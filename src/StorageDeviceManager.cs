@@ -35,14 +35,12 @@ namespace RocketXNA
         }
 
         /// <summary>
-        /// Show the storage device selector. Ignored while a selection is pending or
-        /// while a connected device is already selected.
+        /// Show the storage device selector; DeviceSelected is raised every time a device
+        /// is chosen. Ignored while a selection is pending.
         /// </summary>
         public void PromptForDevice()
         {
             if (selectorResult != null)
-                return;
-            if (Device != null && Device.IsConnected)
                 return;
 
             selectorResult = StorageDevice.BeginShowSelector(null, null);

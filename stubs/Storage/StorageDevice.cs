@@ -13,7 +13,7 @@ namespace Microsoft.Xna.Framework.Storage
         private StorageDevice()
         {
             rootFolder = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RocketXNA");
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "RocketXNA");
         }
 
         // the folder is always there to use
