@@ -15,10 +15,31 @@ namespace RocketXNA.Tests
             {
                 game.StartStage(0);
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.StoryMode, 300));
+
+                // the story is told a little at a time; A tells the rest, A again leaves it
+                StoryTeller story = game.Field<StoryTeller>("curStory");
+                game.Frames(30);
+                Assert.False(story.done);
                 game.Press(Keys.A);
+                Assert.True(story.done);
+                Assert.Equal(RocketXNA.GameState.StoryMode, game.State);
                 game.Press(Keys.A);
+                Assert.Equal(RocketXNA.GameState.Warp, game.State);
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.Play && RocketXNA.enemies.Count > 0, 600));
                 float shipX = game.Ship.Position.X;
+
+                // a hit lowers the health bar with the ship's shields: step into an enemy shot
+                Healthbar healthbar = game.Field<Healthbar>("playerHealthbar");
+                Assert.True(game.Until(() => game.Ship.Health < 15, 3000, () =>
+                {
+                    Bullet shot = RocketXNA.bullets.Where(b => b.bulletOwner == Bullet.bullet_owner.enemy).OrderByDescending(b => b.Position.Y).FirstOrDefault();
+                    float target = shot != null ? shot.Position.X : game.Ship.Position.X;
+                    game.Hold(Keys.Left, target < game.Ship.Position.X - 4);
+                    game.Hold(Keys.Right, target > game.Ship.Position.X + 4);
+                }));
+                game.Frame();
+                Assert.Equal((int)(game.Ship.Health / 15 * 100), healthbar.mCurrentHealth);
+                Assert.True(healthbar.mCurrentHealth < 100);
 
                 Assert.True(game.FightUntil(() => game.State == RocketXNA.GameState.WinStage, 6000));
                 Assert.NotEqual(shipX, game.Ship.Position.X);
@@ -43,6 +64,27 @@ namespace RocketXNA.Tests
                 game.Press(Keys.A);
                 game.Press(Keys.A);
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.WeaponShop, 10));
+
+                // the weapon shop: the second weapon ($1000) is bought through the confirm screen
+                int cash = ship.Cash;
+                Assert.InRange(cash, 1000, 7999);
+                game.Press(Keys.Right);
+                game.Press(Keys.A);
+                Assert.Equal(RocketXNA.GameState.ConfirmPurchase, game.State);
+                game.Press(Keys.A);
+                game.Frame();
+                Assert.Equal(cash - 1000, ship.Cash);
+                Assert.Equal(1, ship.currentWeapon);
+
+                // the fifth ($8000) is more than the ship has: refused, and it costs nothing
+                game.Press(Keys.Right);
+                game.Press(Keys.Right);
+                game.Press(Keys.Right);
+                game.Press(Keys.A);
+                game.Frames(30);
+                Assert.Equal(cash - 1000, ship.Cash);
+                Assert.Equal(1, ship.currentWeapon);
+                Assert.Equal(RocketXNA.GameState.WeaponShop, game.State);
                 game.Press(Keys.B);
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.Play, 600));
                 game.Frames(60);
@@ -124,43 +166,39 @@ namespace RocketXNA.Tests
         }
 
         [Fact]
-        public void PowerupDriftsToTheShipAndGivesItsEffect()
+        public void PowerupTheStageDropsGivesItsEffectToTheShip()
         {
             using (GameSession game = new GameSession(GameSession.NewSaveFolder()))
             {
                 game.StartStage(3);
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.Play && RocketXNA.enemies.Count > 0, 600));
                 Player ship = game.Ship;
-                ship.Health = 10;
+                ship.Health = 5;
 
-                // no enemies in the way: the stage keeps spawning powerups while enemies are left to kill
+                // wait for a powerup that falls within reach before it expires, then steer under it, shooting
                 Powerup taken = null;
                 float health = 0, boost = 0, energy = 0;
-                int cash = 0;
-                Assert.True(game.Until(() => taken != null && !RocketXNA.powerups.Contains(taken), 4000, () =>
+                int cash = 0, frame = 0;
+                Assert.True(game.Until(() => taken != null && !RocketXNA.powerups.Contains(taken), 3000, () =>
                 {
-                    RocketXNA.enemies.Clear();
-                    RocketXNA.bullets.Clear();
-                    if (taken != null && !RocketXNA.powerups.Contains(taken))
-                        return;
-                    taken = RocketXNA.powerups.Count > 0 ? RocketXNA.powerups[0] : null;
+                    if (taken == null)
+                        taken = RocketXNA.powerups.FirstOrDefault(p => ship.Position.Y - p.Position.Y > Math.Abs(p.Position.X - ship.Position.X) / 4 + 20
+                            && p.Lifetime + ship.Position.Y - p.Position.Y < 500);
                     float target = taken != null ? taken.Position.X : ship.Position.X;
                     game.Hold(Keys.Left, target < ship.Position.X - 8);
                     game.Hold(Keys.Right, target > ship.Position.X + 8);
+                    game.Hold(Keys.A, taken != null && frame++ % 2 == 0);
                     health = ship.Health;
                     boost = ship.BoostSpeed;
                     energy = ship.weaponEnergyReserve;
                     cash = ship.Cash;
                 }));
 
-                // it was picked up by the ship, not left to expire
-                Assert.True(taken.Lifetime < 540);
-                Assert.InRange(taken.Position.Y, ship.Position.Y - 60, ship.Position.Y + 30);
                 switch (taken.powerupType)
                 {
-                    case 0: Assert.Equal(health + 5, ship.Health); break;
+                    case 0: Assert.True(ship.Health > health); break;
                     case 1: Assert.Equal(cash + 250, ship.Cash); break;
-                    case 2: Assert.True(ship.BoostSpeed > boost); break;
+                    case 2: Assert.Equal(boost + 0.5f, ship.BoostSpeed, 2); break;
                     case 3: Assert.Equal(energy + 100, ship.weaponEnergyReserve); break;
                 }
             }

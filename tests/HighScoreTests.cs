@@ -51,6 +51,16 @@ namespace RocketXNA.Tests
 
                 // the finished game's score is saved and listed
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.HighScores && Lines(game).Any(l => l.Contains(" - " + score + " ")), 300));
+
+                // back to the "press A" screen and in again: the list is read anew with the score
+                game.Press(Keys.B);
+                game.Press(Keys.B);
+                Assert.Equal(RocketXNA.GameState.GetControllingPlayer, game.State);
+                game.Press(Keys.A);
+                game.Press(Keys.Down);
+                game.Press(Keys.Down);
+                game.Press(Keys.A);
+                Assert.True(game.Until(() => game.State == RocketXNA.GameState.HighScores && Lines(game).Any(l => l.Contains(" - " + score + " ")), 300));
             }
 
             using (GameSession game = new GameSession(saves, paid: true))
@@ -62,21 +72,16 @@ namespace RocketXNA.Tests
                 Assert.True(game.Until(() => Lines(game).Any(l => l.StartsWith("* Not Signed In * - " + score + " ")), 300));
                 Assert.Equal("Global highscores", game.Field<Text>("instructions_").Value);
 
-                // A shows the player's own scores, X reloads them
+                // A shows the player's own scores
                 game.Press(Keys.A);
                 Assert.Equal("Local highscores", game.Field<Text>("instructions_").Value);
                 Assert.Single(Lines(game));
-                game.Press(Keys.X);
-                Assert.True(game.Until(() => Lines(game).Length == 1, 60));
 
-                // Y asks, A answers yes: the list is emptied, and stays so
+                // Y asks, A answers yes: the list is emptied
                 game.Press(Keys.Y);
                 Assert.Equal(RocketXNA.GameState.ConfirmScoreReset, game.State);
                 game.Press(Keys.A);
                 Assert.Equal(RocketXNA.GameState.HighScores, game.State);
-                Assert.Empty(Lines(game));
-                game.Press(Keys.X);
-                game.Frames(30);
                 Assert.Empty(Lines(game));
 
                 // the stage select offers the second stage that was unlocked before the restart
@@ -87,6 +92,17 @@ namespace RocketXNA.Tests
                 game.Press(Keys.Right);
                 game.Press(Keys.A);
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.Play && game.Field<int>("numberOfenemiesThisStage") == 7, 300));
+            }
+
+            // the saved list was cleared too
+            using (GameSession game = new GameSession(saves, paid: true))
+            {
+                game.ToMainMenu();
+                game.Press(Keys.Down);
+                game.Press(Keys.Down);
+                game.Press(Keys.A);
+                Assert.False(game.Until(() => Lines(game).Length > 0, 120));
+                Assert.Equal(RocketXNA.GameState.HighScores, game.State);
             }
         }
     }

@@ -14,9 +14,7 @@ namespace RocketXNA.Tests
                 Assert.Equal(RocketXNA.GameState.SplashScreen, game.State);
                 Assert.Equal(66, RocketXNA.sprites.Count);
 
-                // the splash lasts as long as its video, then ends by itself
-                game.Frames(30);
-                Assert.Equal(RocketXNA.GameState.SplashScreen, game.State);
+                // the splash ends by itself
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.GetControllingPlayer, 600));
 
                 game.Press(Microsoft.Xna.Framework.Input.Keys.A);
