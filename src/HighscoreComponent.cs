@@ -48,7 +48,6 @@ namespace RocketXNA
         //pending requests to the storage device
         private IAsyncResult selectorResult;
         private IAsyncResult containerResult;
-        private bool askedForDevice;
         #endregion
 
         #region Public Methods
@@ -95,7 +94,6 @@ namespace RocketXNA
             if (selectorResult != null)
                 return;
 
-            askedForDevice = true;
             selectorResult = StorageDevice.BeginShowSelector(null, null);
         }
 
@@ -175,10 +173,6 @@ namespace RocketXNA
         {
             base.Update(gameTime);
 
-            //nobody asked for a device yet: ask now, or the table could never be read
-            if (device == null && selectorResult == null && !askedForDevice)
-                InitDeviceSelector();
-
             #region device selection
             if (selectorResult != null)
             {
@@ -245,7 +239,7 @@ namespace RocketXNA
         //take the component out of the game; the game calls Dispose() more than once
         protected override void Dispose(bool disposing)
         {
-            if (disposing && Game != null)
+            if (disposing)
                 Game.Components.Remove(this);
 
             base.Dispose(disposing);

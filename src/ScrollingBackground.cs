@@ -64,8 +64,9 @@ namespace RocketXNA
         /// </summary>
         public void Draw(SpriteBatch batch, float transition)
         {
-            //The controller selection screen can be drawn before Update has loaded
-            //the layers (Update waits for the window to be active, Draw does not)
+            //RocketXNA.Draw's GetControllingPlayer screen can come before Update has loaded
+            //the layers: Controls leaves the splash screen while the window is not active,
+            //but Update's state switch (which loads them) only runs while it is
             if (texture == null)
                 return;
 

@@ -16,6 +16,9 @@ namespace Microsoft.Xna.Framework.GamerServices
             get { return signedInGamers; }
         }
 
-        public string Gamertag { get; }
+        public string Gamertag
+        {
+            get { return null; }
+        }
     }
 }

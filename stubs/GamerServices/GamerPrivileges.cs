@@ -8,6 +8,9 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
         }
 
-        public bool AllowPurchaseContent { get; }
+        public bool AllowPurchaseContent
+        {
+            get { return false; }
+        }
     }
 }

@@ -6,8 +6,14 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public static class Guide
     {
+        private static bool simulateTrialMode = true;
+
         // XNA's switch for testing trial behaviour; only a test's own code may change it
-        public static bool SimulateTrialMode { get; set; } = true;
+        public static bool SimulateTrialMode
+        {
+            get { return simulateTrialMode; }
+            set { simulateTrialMode = value; }
+        }
 
         // the game is unpaid: the trial unless a test says otherwise
         public static bool IsTrialMode

@@ -6,11 +6,9 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public class SignedInEventArgs : EventArgs
     {
-        public SignedInEventArgs(SignedInGamer gamer)
+        public SignedInGamer Gamer
         {
-            Gamer = gamer;
+            get { return null; }
         }
-
-        public SignedInGamer Gamer { get; }
     }
 }

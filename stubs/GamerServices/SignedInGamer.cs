@@ -6,6 +6,8 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public class SignedInGamer : Gamer
     {
+        private GamerPrivileges privileges = new GamerPrivileges();
+
         internal SignedInGamer()
         {
         }
@@ -30,11 +32,20 @@ namespace Microsoft.Xna.Framework.GamerServices
             get { return Gamer.SignedInGamers; }
         }
 
-        public PlayerIndex PlayerIndex { get; }
+        public PlayerIndex PlayerIndex
+        {
+            get { return PlayerIndex.One; }
+        }
 
-        public bool IsSignedInToLive { get; }
+        public bool IsSignedInToLive
+        {
+            get { return false; }
+        }
 
-        public GamerPrivileges Privileges { get; } = new GamerPrivileges();
+        public GamerPrivileges Privileges
+        {
+            get { return privileges; }
+        }
 
         // there is no profile to fetch
         public void GetProfile()

@@ -8,6 +8,8 @@ namespace SpriteSheetRuntime
 {
     public class SpriteSheet
     {
+        Texture2D texture;
+
         // Frame rectangles in the texture, by frame index
         List<Rectangle> rectangles;
 
@@ -16,12 +18,15 @@ namespace SpriteSheetRuntime
 
         public SpriteSheet(Texture2D texture, List<Rectangle> rectangles, Dictionary<string, int> indices)
         {
-            Texture = texture;
+            this.texture = texture;
             this.rectangles = rectangles;
             this.indices = indices;
         }
 
-        public Texture2D Texture { get; }
+        public Texture2D Texture
+        {
+            get { return texture; }
+        }
 
         public Rectangle SourceRectangle(int index)
         {

@@ -7,18 +7,25 @@ namespace Microsoft.Xna.Framework.Storage
 {
     internal sealed class CompletedAsyncResult : IAsyncResult
     {
+        private object value;
         private ManualResetEvent waitHandle;
 
-        public CompletedAsyncResult(object value, object asyncState)
+        public CompletedAsyncResult(object value)
         {
-            Value = value;
-            AsyncState = asyncState;
+            this.value = value;
         }
 
         // what the matching End... call hands back
-        public object Value { get; }
+        public object Value
+        {
+            get { return value; }
+        }
 
-        public object AsyncState { get; }
+        // the game passes no state
+        public object AsyncState
+        {
+            get { return null; }
+        }
 
         public WaitHandle AsyncWaitHandle
         {

@@ -1,6 +1,7 @@
 // Stand-in for XNA 4.0's Microsoft.Xna.Framework.Storage.StorageDevice (the Xbox storage device),
 // which MonoGame does not provide. The one device is the user's local data folder, selected at once
-// without any UI; a container is a folder under LocalApplicationData/RocketXNA.
+// without any UI; a container is a folder under LocalApplicationData/RocketXNA. Every request is
+// finished when it is handed out (the game passes no callbacks or states).
 using System;
 using System.IO;
 
@@ -24,51 +25,25 @@ namespace Microsoft.Xna.Framework.Storage
 
         public static IAsyncResult BeginShowSelector(AsyncCallback callback, object state)
         {
-            return Complete(new StorageDevice(), callback, state);
-        }
-
-        public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
-        {
-            return Complete(new StorageDevice(), callback, state);
+            return new CompletedAsyncResult(new StorageDevice());
         }
 
         public static StorageDevice EndShowSelector(IAsyncResult result)
         {
-            return (StorageDevice)ResultOf(result);
+            return (StorageDevice)((CompletedAsyncResult)result).Value;
         }
 
         public IAsyncResult BeginOpenContainer(string displayName, AsyncCallback callback, object state)
         {
             string folder = Path.Combine(rootFolder, displayName);
-            return Complete(folder, callback, state);
+            return new CompletedAsyncResult(folder);
         }
 
         public StorageContainer EndOpenContainer(IAsyncResult result)
         {
-            string folder = (string)ResultOf(result);
+            string folder = (string)((CompletedAsyncResult)result).Value;
             Directory.CreateDirectory(folder);
             return new StorageContainer(folder);
-        }
-
-        // hands out a finished result and tells the caller straight away
-        private static IAsyncResult Complete(object value, AsyncCallback callback, object state)
-        {
-            CompletedAsyncResult result = new CompletedAsyncResult(value, state);
-            if (callback != null)
-            {
-                callback(result);
-            }
-            return result;
-        }
-
-        private static object ResultOf(IAsyncResult result)
-        {
-            CompletedAsyncResult completed = result as CompletedAsyncResult;
-            if (completed == null)
-            {
-                throw new ArgumentException("The result did not come from a StorageDevice Begin call.", "result");
-            }
-            return completed.Value;
         }
     }
 }

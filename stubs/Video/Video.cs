@@ -7,21 +7,34 @@ namespace Microsoft.Xna.Framework.Media
 {
     public sealed class Video
     {
+        // The device VideoPlayer.GetTexture makes the blank frame on
+        internal GraphicsDevice GraphicsDevice;
+
+        int width;
+        int height;
+        TimeSpan duration;
+
         public Video(GraphicsDevice graphicsDevice, int width, int height, TimeSpan duration)
         {
             GraphicsDevice = graphicsDevice;
-            Width = width;
-            Height = height;
-            Duration = duration;
+            this.width = width;
+            this.height = height;
+            this.duration = duration;
         }
 
-        // The device VideoPlayer.GetTexture makes the blank frame on
-        internal GraphicsDevice GraphicsDevice { get; }
+        public int Width
+        {
+            get { return width; }
+        }
 
-        public int Width { get; }
+        public int Height
+        {
+            get { return height; }
+        }
 
-        public int Height { get; }
-
-        public TimeSpan Duration { get; }
+        public TimeSpan Duration
+        {
+            get { return duration; }
+        }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Microsoft.Xna.Framework.Media.VideoPlayer (MonoGame DesktopGL throws NotImplementedException for it).
 // It "plays" a blank video: State is Playing until the video's Duration has passed, then Stopped; the frame is black.
-using System;
 using System.Diagnostics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -13,7 +12,12 @@ namespace Microsoft.Xna.Framework.Media
         {
             // MGCB's VideoProcessor names MonoGame's reader in the .xnb; let the stand-in's reader take it
             // (registered per game: MonoGame clears the type creators when a game is disposed)
-            ContentTypeReaderManager.AddTypeCreator("Microsoft.Xna.Framework.Content.VideoReader", () => new VideoReader());
+            ContentTypeReaderManager.AddTypeCreator("Microsoft.Xna.Framework.Content.VideoReader", NewVideoReader);
+        }
+
+        static ContentTypeReader NewVideoReader()
+        {
+            return new VideoReader();
         }
 
         Video video;
@@ -24,14 +28,17 @@ namespace Microsoft.Xna.Framework.Media
         // The black frame of the video
         Texture2D frame;
 
-        // Kept only: the blank video has no sound
-        public float Volume { get; set; }
+        // The blank video has no sound: the volume is accepted and dropped
+        public float Volume
+        {
+            set { }
+        }
 
         public MediaState State
         {
             get
             {
-                if (video == null || !playTime.IsRunning || playTime.Elapsed >= video.Duration)
+                if (!playTime.IsRunning || playTime.Elapsed >= video.Duration)
                 {
                     return MediaState.Stopped;
                 }
@@ -55,7 +62,10 @@ namespace Microsoft.Xna.Framework.Media
             if (frame == null)
             {
                 Color[] black = new Color[video.Width * video.Height];
-                Array.Fill(black, Color.Black);
+                for (int i = 0; i < black.Length; i++)
+                {
+                    black[i] = Color.Black;
+                }
 
                 frame = new Texture2D(video.GraphicsDevice, video.Width, video.Height);
                 frame.SetData(black);

@@ -1,78 +1,55 @@
 // Stand-in for XNA's XACT Microsoft.Xna.Framework.Audio.Cue, replacing MonoGame's.
-// A silent cue of no length: once played it has already played to its end.
-using System;
-
+// A silent cue of no length: it has always played to its end (SoundLIB plays each cue as soon as it gets it).
 namespace Microsoft.Xna.Framework.Audio
 {
-    public class Cue : IDisposable
+    public class Cue
     {
-        // a new cue is prepared: neither playing nor stopped
-        private bool playing;
-        private bool paused;
-        private bool stopped;
+        private string name;
 
         internal Cue(string name)
         {
-            Name = name;
+            this.name = name;
         }
 
-        public string Name { get; }
+        public string Name
+        {
+            get { return name; }
+        }
 
         public bool IsPlaying
         {
-            get { return playing; }
+            get { return false; }
         }
 
         public bool IsPaused
         {
-            get { return paused; }
+            get { return false; }
         }
 
         public bool IsStopped
         {
-            get { return stopped; }
+            get { return true; }
         }
 
+        // nothing to hear: playing, pausing, resuming, stopping and disposing change nothing
         public void Play()
         {
-            // nothing to hear: it ends as soon as it starts
-            Finish();
         }
 
         public void Pause()
         {
-            // only a playing cue can be paused
-            if (playing)
-            {
-                playing = false;
-                paused = true;
-            }
         }
 
         public void Resume()
         {
-            // what was left of a paused cue plays out at once
-            if (paused)
-            {
-                Finish();
-            }
         }
 
         public void Stop(AudioStopOptions options)
         {
-            Finish();
         }
 
         public void Dispose()
         {
-            Finish();
-        }
-
-        private void Finish()
-        {
-            playing = false;
-            paused = false;
-            stopped = true;
         }
     }
 }
