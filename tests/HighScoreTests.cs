@@ -6,7 +6,7 @@ namespace RocketXNA.Tests
 {
     public class HighScoreTests
     {
-        private static string[] Lines(GameSession game)
+        internal static string[] Lines(GameSession game)
         {
             Text[] lines = game.Field<Text[]>("data_");
             return lines == null ? new string[0] : lines.Where(t => t != null).Select(t => t.Value).ToArray();
