@@ -299,7 +299,7 @@ namespace RocketXNA
             else if (enemyType == 10)
             {
                 modeTimer += elapsed;
-                currentMode = (modeTimer % 8 >= 6) ? enemyModes.Invincible : enemyModes.Normal;
+                currentMode = (modeTimer % 8 >= 6) ? enemyModes.Normal : enemyModes.Invincible;
             }
             #endregion
 

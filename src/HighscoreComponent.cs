@@ -268,9 +268,19 @@ namespace RocketXNA
                 return;
 
             Stream stream = container.OpenFile(HighscoreFilename, FileMode.Open);
-            XmlSerializer serializer = new XmlSerializer(typeof(Highscore[]));
-            highscores.AddRange((Highscore[])serializer.Deserialize(stream));
-            stream.Close();
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(Highscore[]));
+                highscores.AddRange((Highscore[])serializer.Deserialize(stream));
+            }
+            catch (InvalidOperationException)
+            {
+                //a damaged table is not read; the next save replaces it
+            }
+            finally
+            {
+                stream.Close();
+            }
 
             highscores.Sort(CompareScores);
         }

@@ -228,7 +228,7 @@ namespace RocketXNA
                         new Rectangle(0, 0, 302, 190), Color.White, 0, new Vector2(), SpriteEffects.FlipHorizontally, 0f);
             }
 
-            if (curSelection < 8)
+            if (curSelection < shopSelectionType.Length - 1)
             {
                 x = (safeBounds.Width / 2 + safeBounds.X) + 128;
                 y = (safeBounds.Height / 2 + safeBounds.Y) - 192;
@@ -283,9 +283,9 @@ namespace RocketXNA
 
                          
             origin = new Vector2();
-            sb.DrawString(font, curSelectionStats, new Vector2(safeBounds.X + (safeBounds.Left + 32), 441 * scale.Y + (safeBounds.Y - 32)) + new Vector2(-2, -2), Color.Black, 0,
+            sb.DrawString(font, curSelectionStats, new Vector2((safeBounds.Left + 32), 441 * scale.Y + (safeBounds.Y - 32)) + new Vector2(-2, -2), Color.Black, 0,
                           origin, size, SpriteEffects.None, 0);
-            sb.DrawString(font, curSelectionStats, new Vector2(safeBounds.X + (safeBounds.Left + 32), 441 * scale.Y + (safeBounds.Y - 32)),
+            sb.DrawString(font, curSelectionStats, new Vector2((safeBounds.Left + 32), 441 * scale.Y + (safeBounds.Y - 32)),
                           player.Cash >= shopSelectionCost[curSelection] ? Color.Yellow : Color.Red, 0,
                           origin, size, SpriteEffects.None, 0);
 

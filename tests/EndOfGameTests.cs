@@ -53,6 +53,10 @@ namespace RocketXNA.Tests
                 game.StartStage(18);
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.Play && RocketXNA.enemies.Count > 0, 600));
                 Assert.Equal((byte)RocketXNA.enemyTypes.RedfinalBoss, RocketXNA.enemies[0].enemyType);
+
+                // it comes on guarded, and drops its guard only now and then
+                game.Frames(60);
+                Assert.Equal(Enemy.enemyModes.Invincible, RocketXNA.enemies[0].currentMode);
                 Assert.True(game.FightUntil(() => game.State == RocketXNA.GameState.WinStage, 30000));
 
                 // the closing story, then the win-game screen turns the cash into score

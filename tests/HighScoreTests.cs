@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -56,6 +57,11 @@ namespace RocketXNA.Tests
                 game.Press(Keys.B);
                 game.Press(Keys.B);
                 Assert.Equal(RocketXNA.GameState.GetControllingPlayer, game.State);
+
+                // waiting there lets go of the old list once, not every frame
+                TextManager manager = TextManager.Global;
+                game.Frames(3);
+                Assert.Same(manager, TextManager.Global);
                 game.Press(Keys.A);
                 game.Press(Keys.Down);
                 game.Press(Keys.Down);
@@ -103,6 +109,35 @@ namespace RocketXNA.Tests
                 game.Press(Keys.A);
                 Assert.False(game.Until(() => Lines(game).Length > 0, 120));
                 Assert.Equal(RocketXNA.GameState.HighScores, game.State);
+            }
+        }
+
+        [Fact]
+        public void SavesThatCannotBeReadDoNotStopTheGame()
+        {
+            // a truncated score table, and a progression file that another program holds open
+            string saves = GameSession.NewSaveFolder();
+            string container = Path.Combine(saves, "RocketXNA", "RocketEPISODE1");
+            Directory.CreateDirectory(container);
+            File.WriteAllText(Path.Combine(container, HighscoreComponent.HighscoreFilename), "<?xml version=\"1.0\"?><ArrayOfHighscore><Highscore>");
+            string progression = Path.Combine(container, RocketXNA.ProgressionFilename);
+            using (FileStream held = new FileStream(progression, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+            using (GameSession game = new GameSession(saves, paid: true))
+            {
+                // the stage select reads the progression: it is written anew from the first stage
+                game.ToMainMenu();
+                game.Press(Keys.A);
+                game.Frames(5);
+                Assert.Equal(RocketXNA.GameState.StageSelectScreen, game.State);
+                Assert.Contains("<currentStage>0</currentStage>", File.ReadAllText(progression));
+
+                // the score list is empty
+                game.Press(Keys.B);
+                game.Press(Keys.Down);
+                game.Press(Keys.Down);
+                game.Press(Keys.A);
+                Assert.True(game.Until(() => game.State == RocketXNA.GameState.HighScores, 60));
+                Assert.Empty(Lines(game));
             }
         }
     }

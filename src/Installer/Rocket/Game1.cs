@@ -80,6 +80,7 @@ namespace RocketXNA
                     }
                     minChoice = 0;
                     maxChoice = 2;
+                    CurrentGameState = GameState.MainMenu;
                 }
                 if ( sfxON )
                 {
@@ -87,7 +88,6 @@ namespace RocketXNA
                 }
                 awaitingPurchase = false;
                 menuTexture = null;
-                CurrentGameState = GameState.MainMenu;
             }
             if ( loadNextLevel == true && isLoading == true && loadingTicks > 1.0f )
             {
@@ -230,7 +230,6 @@ namespace RocketXNA
                             Components.Add( new TextManager( this ) );
 
                             hsc_.Dispose();
-                            Components.Add( new TextManager( this ) );
 
                             HighscoreComponent newHighscores = new HighscoreComponent( this, null, "RocketEPISODE1" );
                             Components.Add( newHighscores );
@@ -978,10 +977,10 @@ namespace RocketXNA
                                                 float startX = 64 + ( float )random.NextDouble() * ( safeBounds.Width - ( sprites[new_powerup.SpriteRef].texture.Width + 64 ) );
                                                 float startY = 64 + ( float )random.NextDouble() * ( safeBounds.Height - ( sprites[new_powerup.SpriteRef].texture.Height + 64 ) );
 
-                                                new_powerup.Position.X = MathHelper.Clamp( new_powerup.Position.X,
+                                                startX = MathHelper.Clamp( startX,
                                                     safeBounds.Left + sprites[new_powerup.SpriteRef].texture.Width + safeBounds.X + 32,
                                                     safeBounds.Right - sprites[new_powerup.SpriteRef].texture.Width - safeBounds.X - 32 );
-                                                new_powerup.Position.Y = MathHelper.Clamp( new_powerup.Position.Y,
+                                                startY = MathHelper.Clamp( startY,
                                                     safeBounds.Top + sprites[new_powerup.SpriteRef].texture.Height + safeBounds.Y + 32,
                                                     safeBounds.Bottom - sprites[new_powerup.SpriteRef].texture.Height - safeBounds.Y - 32 );
 
@@ -1092,10 +1091,10 @@ namespace RocketXNA
                                                 float startX = ( float )random.NextDouble() * ( safeBounds.Width - ( sprites[new_powerup.SpriteRef].texture.Width ) );
                                                 float startY = ( float )random.NextDouble() * ( safeBounds.Height - ( sprites[new_powerup.SpriteRef].texture.Height ) );
 
-                                                new_powerup.Position.X = MathHelper.Clamp( new_powerup.Position.X,
+                                                startX = MathHelper.Clamp( startX,
                                                     safeBounds.Left + sprites[new_powerup.SpriteRef].texture.Width + safeBounds.X + 32,
                                                     safeBounds.Right - sprites[new_powerup.SpriteRef].texture.Width - safeBounds.X - 32 );
-                                                new_powerup.Position.Y = MathHelper.Clamp( new_powerup.Position.Y,
+                                                startY = MathHelper.Clamp( startY,
                                                     safeBounds.Top + sprites[new_powerup.SpriteRef].texture.Height + safeBounds.Y + 32,
                                                     safeBounds.Bottom - sprites[new_powerup.SpriteRef].texture.Height - safeBounds.Y - 32 );
 
@@ -1164,6 +1163,7 @@ namespace RocketXNA
                                 if ( particleSystems[i].particles.Count <= 0 )
                                 {
                                     particleSystems.RemoveAt( i );
+                                    i--;
                                 }
                             }
 

@@ -349,7 +349,8 @@ namespace RocketXNA
                 }
                 catch
                 {
-                    stream.Close();
+                    if (stream != null)
+                        stream.Close();
                     InitProgressionSettings(container);
                     continue;
                 }

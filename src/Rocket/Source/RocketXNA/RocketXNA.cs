@@ -182,7 +182,7 @@ namespace RocketXNA
                                         currentKeyboardState[(int)controllingPlayer[0]].IsKeyDown(Keys.Right) == true)
                                     {
                                         shipTurningRight = true;
-                                        p.MoveSpeed += .3f + players[0].BoostSpeed;
+                                        p.MoveSpeed += .3f + p.BoostSpeed;
                                     }
 
                                     p.MoveSpeed = MathHelper.Clamp(p.MoveSpeed, -(p.MaxSpeed + p.BoostSpeed), p.MaxSpeed + p.BoostSpeed);
@@ -244,7 +244,7 @@ namespace RocketXNA
                                         currentKeyboardState[(int)controllingPlayer[0]].IsKeyDown(Keys.Right) == true)
                                     {
                                         shipTurningRight = true;
-                                        p.MoveSpeed += .3f + players[0].BoostSpeed;
+                                        p.MoveSpeed += .3f + p.BoostSpeed;
                                     }
 
                                     p.MoveSpeed = MathHelper.Clamp(p.MoveSpeed, -(p.MaxSpeed + p.BoostSpeed), p.MaxSpeed + p.BoostSpeed);
@@ -417,7 +417,7 @@ namespace RocketXNA
                                                 if (bullets[j].isBomb)
                                                 {
                                                     // the bomb already blows up when it reaches the ground so don't blow it up again.
-                                                    ExplosionParticleSystem explosion = new ExplosionParticleSystem(players[0].Position, ExplosionParticleSystem.particleSystemType.impact_small);
+                                                    ExplosionParticleSystem explosion = new ExplosionParticleSystem(p.Position, ExplosionParticleSystem.particleSystemType.impact_small);
                                                     particleSystems.Add(explosion);
 
                                                 }
@@ -436,7 +436,7 @@ namespace RocketXNA
                                                 p.damageTimer = 0.2f;
 
                                                 if (sfxON)
-                                                    Sounds.PlaySound(players[0].Impact_SoundEffectName);
+                                                    Sounds.PlaySound(p.Impact_SoundEffectName);
 
                                             }
                                         }
@@ -568,7 +568,7 @@ namespace RocketXNA
                                     }
 
                                     p.Lives -= 1;
-                                    ResetPlayer(0, false);
+                                    ResetPlayer(players.IndexOf(p), false);
 
                                     if (sfxON)
                                         Sounds.PlaySound(p.Death_SoundEffectName);
@@ -1918,6 +1918,7 @@ namespace RocketXNA
                                     Components.Add(new TextManager(this));
 
                                     hsc_.Dispose();
+                                    hsc_ = null;
                                 }
 
                                 #region Obtain Controlling Player
@@ -2183,7 +2184,7 @@ namespace RocketXNA
                                 if ((currentKeyboardState[(int)controllingPlayer[0]].IsKeyDown(Keys.A) == true &&
                                     lastKeyboardState[(int)controllingPlayer[0]].IsKeyUp(Keys.A) == true) ||
                                     (currentGamePadState[(int)controllingPlayer[0]].IsButtonDown(Buttons.Start) == true &&
-                                    lastGamePadState[(int)controllingPlayer[0]].Buttons.A == ButtonState.Released))
+                                    lastGamePadState[(int)controllingPlayer[0]].Buttons.Start == ButtonState.Released))
                                 {
                                     if (Guide.IsTrialMode == true)
                                     {
@@ -2231,9 +2232,9 @@ namespace RocketXNA
                                 if ((currentKeyboardState[(int)controllingPlayer[0]].IsKeyDown(Keys.Escape) == true &&
                                     lastKeyboardState[(int)controllingPlayer[0]].IsKeyUp(Keys.Escape) == true) ||
                                     (currentKeyboardState[(int)controllingPlayer[0]].IsKeyDown(Keys.B) == true &&
-                                    lastGamePadState[(int)controllingPlayer[0]].Buttons.B == ButtonState.Released) ||
+                                    lastKeyboardState[(int)controllingPlayer[0]].IsKeyUp(Keys.B) == true) ||
                                     (currentGamePadState[(int)controllingPlayer[0]].IsButtonDown(Buttons.Back) == true &&
-                                    lastGamePadState[(int)controllingPlayer[0]].Buttons.B == ButtonState.Released))
+                                    lastGamePadState[(int)controllingPlayer[0]].Buttons.Back == ButtonState.Released))
                                 {
                                     if (sfxON)
                                         Sounds.PlaySound("click_3");

@@ -23,7 +23,7 @@ namespace RocketXNA
         protected override void Draw(GameTime gameTime)
         {
             float delta = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            float wavePhase = (float)(Math.Sin(delta * 6f) + 1);
+            float wavePhase = (float)(Math.Sin(gameTime.TotalGameTime.TotalSeconds * 6f) + 1);
 
             #region UI_CHANGES
                 float scaleX = safeBounds.Width / (float)1280;
@@ -1616,34 +1616,34 @@ namespace RocketXNA
                     spriteBatch.DrawString(ScoreFont, subtext1, new Vector2(safeBounds.Left + safeBounds.Width / 2 - subtext1.Length * (18f * textscale) / 2f, safeBounds.Bottom - (256) + ScoreFont.LineSpacing), Color.Yellow,
                     0f, new Vector2(), textscale, SpriteEffects.None, 0f);
 
-                    spriteBatch.DrawString(ScoreFont, subtext2, new Vector2(safeBounds.Left + safeBounds.Width / 2 - subtext1.Length * (18f * textscale) / 2f, safeBounds.Bottom - (256) + ScoreFont.LineSpacing * 2), Color.Yellow,
+                    spriteBatch.DrawString(ScoreFont, subtext2, new Vector2(safeBounds.Left + safeBounds.Width / 2 - subtext2.Length * (18f * textscale) / 2f, safeBounds.Bottom - (256) + ScoreFont.LineSpacing * 2), Color.Yellow,
                     0f, new Vector2(), textscale, SpriteEffects.None, 0f);
 
                     //End drawing stuff
                     spriteBatch.End();
                 }
                 #endregion
+            }
 
-                if (!IsActive)
-                {
-                    #region MAINTAIN DRAWING UNFOCUSED UI
+            if (!IsActive)
+            {
+                #region MAINTAIN DRAWING UNFOCUSED UI
 
-                    playerHealthbar.mActive = false;
-                    playerSpecialbar.mActive = false;
+                playerHealthbar.mActive = false;
+                playerSpecialbar.mActive = false;
 
-                    string subtext1 = "Paused";
+                string subtext1 = "Paused";
 
-                    //Start Draw
-                    spriteBatch.Begin();
+                //Start Draw
+                spriteBatch.Begin();
 
-                    spriteBatch.DrawString(ScoreFont, subtext1, new Vector2(safeBounds.Left + safeBounds.Width / 2 - subtext1.Length * (18f * textscale) / 2f, safeBounds.Bottom - ScoreFont.LineSpacing * 2), Color.Yellow,
-                    0f, new Vector2(), textscale, SpriteEffects.None, 0f);
+                spriteBatch.DrawString(ScoreFont, subtext1, new Vector2(safeBounds.Left + safeBounds.Width / 2 - subtext1.Length * (18f * textscale) / 2f, safeBounds.Bottom - ScoreFont.LineSpacing * 2), Color.Yellow,
+                0f, new Vector2(), textscale, SpriteEffects.None, 0f);
 
-                    //End drawing stuff
-                    spriteBatch.End();
+                //End drawing stuff
+                spriteBatch.End();
 
-                    #endregion
-                }
+                #endregion
             }
 
             base.Draw(gameTime);
