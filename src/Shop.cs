@@ -283,9 +283,9 @@ namespace RocketXNA
 
                          
             origin = new Vector2();
-            sb.DrawString(font, curSelectionStats, new Vector2((safeBounds.Left + 32), 441 * scale.Y + (safeBounds.Y - 32)) + new Vector2(-2, -2), Color.Black, 0,
+            sb.DrawString(font, curSelectionStats, new Vector2(safeBounds.Left + 32, 441 * scale.Y + (safeBounds.Y - 32)) + new Vector2(-2, -2), Color.Black, 0,
                           origin, size, SpriteEffects.None, 0);
-            sb.DrawString(font, curSelectionStats, new Vector2((safeBounds.Left + 32), 441 * scale.Y + (safeBounds.Y - 32)),
+            sb.DrawString(font, curSelectionStats, new Vector2(safeBounds.Left + 32, 441 * scale.Y + (safeBounds.Y - 32)),
                           player.Cash >= shopSelectionCost[curSelection] ? Color.Yellow : Color.Red, 0,
                           origin, size, SpriteEffects.None, 0);
 

@@ -22,7 +22,6 @@ namespace RocketXNA
         /////////////////////////////////
         protected override void Draw(GameTime gameTime)
         {
-            float delta = (float)gameTime.ElapsedGameTime.TotalSeconds;
             float wavePhase = (float)(Math.Sin(gameTime.TotalGameTime.TotalSeconds * 6f) + 1);
 
             #region UI_CHANGES
