@@ -173,9 +173,9 @@ namespace RocketXNA.Tests
                 game.StartStage(3);
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.Play && RocketXNA.enemies.Count > 0, 600));
                 Player ship = game.Ship;
-                ship.Health = 5;
 
-                // wait for a powerup that falls within reach before it expires, then steer under it, shooting
+                // wait for a powerup that falls within reach before it expires, then steer under it, shooting;
+                // the ship's health is kept at 5 meanwhile, so it is not lost and a shield has room to add to it
                 Powerup taken = null;
                 float health = 0, boost = 0, energy = 0;
                 int cash = 0, frame = 0;
@@ -188,6 +188,7 @@ namespace RocketXNA.Tests
                     game.Hold(Keys.Left, target < ship.Position.X - 8);
                     game.Hold(Keys.Right, target > ship.Position.X + 8);
                     game.Hold(Keys.A, taken != null && frame++ % 2 == 0);
+                    ship.Health = 5;
                     health = ship.Health;
                     boost = ship.BoostSpeed;
                     energy = ship.weaponEnergyReserve;

@@ -171,7 +171,8 @@ namespace RocketXNA.Tests
         }
 
         /// <summary>
-        /// Steers under the first enemy (or its last segment), aiming ahead of it, and fires until the condition holds
+        /// Steers under the first enemy (or its last segment), aiming ahead of it, and fires until the condition holds;
+        /// the ship's shields are kept full meanwhile, so where the enemies' shots happen to fall does not end the fight
         /// </summary>
         public bool FightUntil(Func<bool> condition, int maxFrames, Action eachFrame = null)
         {
@@ -179,6 +180,7 @@ namespace RocketXNA.Tests
             {
                 if (eachFrame != null)
                     eachFrame();
+                Ship.Health = Ship.MaxHealth;
                 float target = Ship.Position.X;
                 if (RocketXNA.enemies.Count > 0)
                 {
