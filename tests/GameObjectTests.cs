@@ -177,7 +177,7 @@ namespace RocketXNA.Tests
                 // wait for a powerup that falls within reach before it expires, then steer under it, shooting;
                 // the ship's health is kept at 5 meanwhile, so it is not lost and a shield has room to add to it
                 Powerup taken = null;
-                float health = 0, boost = 0, energy = 0;
+                float boost = 0, energy = 0;
                 int cash = 0, frame = 0;
                 Assert.True(game.Until(() => taken != null && !RocketXNA.powerups.Contains(taken), 3000, () =>
                 {
@@ -189,7 +189,6 @@ namespace RocketXNA.Tests
                     game.Hold(Keys.Right, target > ship.Position.X + 8);
                     game.Hold(Keys.A, taken != null && frame++ % 2 == 0);
                     ship.Health = 5;
-                    health = ship.Health;
                     boost = ship.BoostSpeed;
                     energy = ship.weaponEnergyReserve;
                     cash = ship.Cash;
@@ -197,7 +196,7 @@ namespace RocketXNA.Tests
 
                 switch (taken.powerupType)
                 {
-                    case 0: Assert.True(ship.Health > health); break;
+                    case 0: Assert.True(ship.Health > 5); break;
                     case 1: Assert.Equal(cash + 250, ship.Cash); break;
                     case 2: Assert.Equal(boost + 0.5f, ship.BoostSpeed, 2); break;
                     case 3: Assert.Equal(energy + 100, ship.weaponEnergyReserve); break;
