@@ -25,7 +25,7 @@ namespace RocketXNA
         public bool paused;
 
         //the time on the clock, in milliseconds
-        public double Miliseconds;
+        public double Milliseconds;
         #endregion
 
         public void Update(GameTime gameTime)
@@ -34,11 +34,11 @@ namespace RocketXNA
             {
                 if (Countdown)
                 {
-                    Miliseconds = ((Minutes * 60) + Seconds) * 1000;
+                    Milliseconds = ((Minutes * 60) + Seconds) * 1000;
                 }
                 else
                 {
-                    Miliseconds = 0;
+                    Milliseconds = 0;
                 }
                 Reset = false;
             }
@@ -49,11 +49,11 @@ namespace RocketXNA
 
                 if (Countdown)
                 {
-                    Miliseconds = Math.Max(Miliseconds - elapsed, 0);
+                    Milliseconds = Math.Max(Milliseconds - elapsed, 0);
                 }
                 else
                 {
-                    Miliseconds += elapsed;
+                    Milliseconds += elapsed;
                 }
             }
         }
@@ -64,7 +64,7 @@ namespace RocketXNA
         /// </summary>
         public void Draw(SpriteBatch spriteBatch, SpriteFont font, Rectangle safeBounds)
         {
-            int totalSeconds = (int)(Miliseconds / 1000);
+            int totalSeconds = (int)(Milliseconds / 1000);
             string time = string.Format("{0:00}:{1:00}", totalSeconds / 60, totalSeconds % 60);
 
             Vector2 position = new Vector2(safeBounds.Left + safeBounds.Width / 2 - font.MeasureString(time).X / 2, safeBounds.Top);

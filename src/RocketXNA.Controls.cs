@@ -535,7 +535,7 @@ namespace RocketXNA
                                 #endregion
 
                                 #region Timer
-                                if ((gameClock.Countdown) && (gameClock.Miliseconds <= 0))
+                                if ((gameClock.Countdown) && (gameClock.Milliseconds <= 0))
                                 {
                                     gameClock.Reset = true;
                                     gameClock.Seconds = CurrentLevelSeconds;

@@ -627,7 +627,7 @@ namespace RocketXNA
                                     }
 
                                     //Draw clock
-                                    if (gameClock.Miliseconds > 0)
+                                    if (gameClock.Milliseconds > 0)
                                     {
                                         gameClock.Draw(spriteBatch, ScoreFont, safeBounds);
                                     }

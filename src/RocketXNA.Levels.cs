@@ -27,7 +27,7 @@ namespace RocketXNA
             Checkpoint_CountdownString = "";
             Checkpoint_Counter = 0;
             last_Checkpoint = 0;
-            Checkpoint_NeedNextPositioin = true;
+            Checkpoint_NeedNextPosition = true;
             Checkpoint_animationPosition = new Vector2(0, 0); //clear position
 
             //clear the background to black

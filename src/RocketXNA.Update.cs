@@ -1189,7 +1189,7 @@ namespace RocketXNA
 
                             if ( currentLevelType == levelType.Scrolling )
                             {
-                                if ( Checkpoint_NeedNextPositioin == true )
+                                if ( Checkpoint_NeedNextPosition == true )
                                 {
                                     for ( int i = ( Checkpoints.Count - 1 ); i > -1; i-- )
                                     {
@@ -1204,7 +1204,7 @@ namespace RocketXNA
                                         }
                                     }
 
-                                    Checkpoint_NeedNextPositioin = false;
+                                    Checkpoint_NeedNextPosition = false;
                                 }
                                 else if ( MathHelper.Distance( ( players[0].Position.Y - currentYPosition ), Checkpoint_animationPosition.Y ) < 5 )
                                 {
@@ -1213,7 +1213,7 @@ namespace RocketXNA
                                     {
                                         Sounds.PlaySound( "GetContinue" );
                                     }
-                                    Checkpoint_NeedNextPositioin = true;
+                                    Checkpoint_NeedNextPosition = true;
                                 }
                             }
                         }

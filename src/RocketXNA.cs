@@ -41,7 +41,7 @@ namespace RocketXNA
         public int Checkpoint_animationFrameCount = 14, Checkpoint_animationIndex = 0;
         public float Checkpoint_Counter = 0, last_Checkpoint=0;
         public Vector2 Checkpoint_animationPosition = new Vector2(0,0);        
-        public bool Checkpoint_WaitingToPlaySFX = true, Checkpoint_NeedNextPositioin = true;
+        public bool Checkpoint_WaitingToPlaySFX = true, Checkpoint_NeedNextPosition = true;
         public string Checkpoint_CountdownString = "";
 
         #region Media 

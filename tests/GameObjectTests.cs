@@ -52,7 +52,7 @@ namespace RocketXNA.Tests
                 Assert.Equal((int)((ship.shotsFired - ship.shotsMissed) / (float)ship.shotsFired * 100), (int)ship.shotPercentage);
 
                 // the stage's bonus takes the points for a continue past its mark
-                double stageTime = game.Field<GameClock>("gameClock").Miliseconds;
+                double stageTime = game.Field<GameClock>("gameClock").Milliseconds;
                 int continues = ship.Continues;
                 ship.ContinueCounter = Player.ContinuePoints - 400;
                 game.Press(Keys.A);
@@ -89,7 +89,7 @@ namespace RocketXNA.Tests
                 Assert.True(game.Until(() => game.State == RocketXNA.GameState.Play, 600));
                 game.Frames(60);
                 Assert.False(ship.gotContinue);
-                Assert.InRange(game.Field<GameClock>("gameClock").Miliseconds, 1, stageTime - 1);
+                Assert.InRange(game.Field<GameClock>("gameClock").Milliseconds, 1, stageTime - 1);
             }
         }
 

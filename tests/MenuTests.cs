@@ -64,13 +64,13 @@ namespace RocketXNA.Tests
                 GameClock clock = game.Field<GameClock>("gameClock");
                 game.Press(Keys.P);
                 Assert.Equal(RocketXNA.GameState.Paused, game.State);
-                double time = clock.Miliseconds;
+                double time = clock.Milliseconds;
                 game.Frames(60);
-                Assert.Equal(time, clock.Miliseconds);
+                Assert.Equal(time, clock.Milliseconds);
                 game.Press(Keys.A);
                 Assert.Equal(RocketXNA.GameState.Play, game.State);
                 game.Frames(60);
-                Assert.True(clock.Miliseconds > time);
+                Assert.True(clock.Milliseconds > time);
 
                 // Escape asks first; yes ends the game at the main menu
                 game.Press(Keys.Escape);
