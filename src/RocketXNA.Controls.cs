@@ -271,21 +271,21 @@ namespace RocketXNA
 
                                         if (currentGamePadState[(int)controllingPlayer[0]].Buttons.A == ButtonState.Pressed || currentKeyboardState[(int)controllingPlayer[0]].IsKeyDown(Keys.A) == true)
                                         {
-                                            Bullet temp = new Bullet(0, Bullet.bullet_owner.player);
+                                            Bullet bullet = new Bullet(0, Bullet.bullet_owner.player);
                                             bool semiAutomatic = (lastGamePadState[(int)controllingPlayer[0]].Buttons.A == ButtonState.Released) ? true : false;
 
                                             if (semiAutomatic || (p.timeSinceLastNormalFire >= 1))
                                             {
-                                                temp.Position = p.Position;
+                                                bullet.Position = p.Position;
                                                 if (currentLevelType == levelType.Scrolling)
                                                 {
-                                                    temp.Scale = 0.5f;
+                                                    bullet.Scale = 0.5f;
                                                 }
-                                                bullets.Add(temp);
+                                                bullets.Add(bullet);
                                                 p.timeSinceLastNormalFire = 0;
 
                                                 if (sfxON)
-                                                    Sounds.PlaySound(temp.Fire_SoundEffectName);
+                                                    Sounds.PlaySound(bullet.Fire_SoundEffectName);
 
                                                 //Increment Shots Fired
                                                 p.shotsFired++;
@@ -309,24 +309,24 @@ namespace RocketXNA
                                         {
                                             if (p.timeSinceLastSpecialFire >= 1)
                                             {
-                                                Bullet temp = new Bullet((byte)p.currentWeapon, Bullet.bullet_owner.player);
+                                                Bullet bullet = new Bullet((byte)p.currentWeapon, Bullet.bullet_owner.player);
 
-                                                if (p.weaponEnergyReserve >= temp.energyNeeded)
+                                                if (p.weaponEnergyReserve >= bullet.energyNeeded)
                                                 {
                                                     bool semiAutomatic = (lastGamePadState[(int)controllingPlayer[0]].Buttons.B == ButtonState.Released) ? true : false;
-                                                    if (temp.automaticFire || (semiAutomatic))
+                                                    if (bullet.automaticFire || (semiAutomatic))
                                                     {
-                                                        temp.Position = p.Position;
+                                                        bullet.Position = p.Position;
                                                         if (currentLevelType == levelType.Scrolling)
                                                         {
-                                                            temp.Scale = 0.5f;
+                                                            bullet.Scale = 0.5f;
                                                         }
-                                                        bullets.Add(temp);
+                                                        bullets.Add(bullet);
 
                                                         p.timeSinceLastSpecialFire = 0;
-                                                        p.weaponEnergyReserve -= temp.energyNeeded;
+                                                        p.weaponEnergyReserve -= bullet.energyNeeded;
                                                         if (sfxON)
-                                                            Sounds.PlaySound(temp.Fire_SoundEffectName);
+                                                            Sounds.PlaySound(bullet.Fire_SoundEffectName);
 
                                                         //Increment Shots Fired
                                                         p.shotsFired++;
@@ -483,11 +483,11 @@ namespace RocketXNA
 
                                                     if (bRect.Intersects(p.rect))
                                                     {
-                                                        Matrix tmp = Matrix.CreateTranslation(new Vector3(-sprites[b.spriteRef].origin, 0.0f)) *
+                                                        Matrix blockTransform = Matrix.CreateTranslation(new Vector3(-sprites[b.spriteRef].origin, 0.0f)) *
                                                         Matrix.CreateRotationZ(0) *
                                                         Matrix.CreateTranslation(new Vector3(b.position, 0.0f));
 
-                                                        if (IntersectPixels(tmp, sprites[b.spriteRef].texture.Width, sprites[b.spriteRef].texture.Height, sprites[b.spriteRef].textureData,
+                                                        if (IntersectPixels(blockTransform, sprites[b.spriteRef].texture.Width, sprites[b.spriteRef].texture.Height, sprites[b.spriteRef].textureData,
                                                             p.transform, sprites[p.SpriteRef].texture.Width, sprites[p.SpriteRef].texture.Height, sprites[p.SpriteRef].textureData))
                                                         {
                                                             p.Health = 0;

@@ -636,23 +636,23 @@ namespace RocketXNA
                                     //Draw number when checkpoint starts
                                     if (Checkpoint_CountdownString != "")
                                     {
-                                        float textWobble = 5f * (wavePhase * 0.005f);
+                                        float textRotationWobble = 5f * (wavePhase * 0.005f);
 
-                                        float textRotationWobble = 3f + (wavePhase * 0.5f);
+                                        float textScaleWobble = 3f + (wavePhase * 0.5f);
 
                                         float textXPos = ((safeBounds.Width / 2) + safeBounds.X) - ScoreFont.MeasureString(Checkpoint_CountdownString).X / 2f;
                                         float textYPos = ((safeBounds.Height / 2) + safeBounds.Y) - ScoreFont.MeasureString(Checkpoint_CountdownString).Y / 2f;
 
                                         spriteBatch.DrawString(ScoreFont, Checkpoint_CountdownString,
                                             new Vector2(textXPos, textYPos),
-                                         Color.DarkGray, textWobble,
-                                         new Vector2(ScoreFont.MeasureString(Checkpoint_CountdownString).X / 2f, ScoreFont.MeasureString(Checkpoint_CountdownString).Y / 2f), textRotationWobble,
+                                         Color.DarkGray, textRotationWobble,
+                                         new Vector2(ScoreFont.MeasureString(Checkpoint_CountdownString).X / 2f, ScoreFont.MeasureString(Checkpoint_CountdownString).Y / 2f), textScaleWobble,
                                          SpriteEffects.None, 0f);
 
                                         spriteBatch.DrawString(ScoreFont, Checkpoint_CountdownString,
                                                 new Vector2(textXPos, textYPos) + new Vector2(2f, 2f),
-                                             Color.Yellow, textWobble,
-                                             new Vector2(ScoreFont.MeasureString(Checkpoint_CountdownString).X / 2f, ScoreFont.MeasureString(Checkpoint_CountdownString).Y / 2f), textRotationWobble,
+                                             Color.Yellow, textRotationWobble,
+                                             new Vector2(ScoreFont.MeasureString(Checkpoint_CountdownString).X / 2f, ScoreFont.MeasureString(Checkpoint_CountdownString).Y / 2f), textScaleWobble,
                                              SpriteEffects.None, 0f);
                                     }
                                     #endregion
@@ -1406,77 +1406,77 @@ namespace RocketXNA
                                 #region Constants Per Level
                                 for (int i = 0; i < 19; i++)
                                 {
-                                    Vector2 temp = new Vector2();
+                                    Vector2 cellPosition = new Vector2();
 
                                     switch (i)
                                     {
                                         case 0:
-                                            temp = new Vector2(191, 172);
+                                            cellPosition = new Vector2(191, 172);
                                             break;
                                         case 1:
-                                            temp = new Vector2(382, 172);
+                                            cellPosition = new Vector2(382, 172);
                                             break;
                                         case 2:
-                                            temp = new Vector2(574, 172);
+                                            cellPosition = new Vector2(574, 172);
                                             break;
                                         case 3:
-                                            temp = new Vector2(767, 172);
+                                            cellPosition = new Vector2(767, 172);
                                             break;
                                         case 4:
-                                            temp = new Vector2(964, 172);
+                                            cellPosition = new Vector2(964, 172);
                                             break;
                                         case 5:
-                                            temp = new Vector2(191, 269);
+                                            cellPosition = new Vector2(191, 269);
                                             break;
                                         case 6:
-                                            temp = new Vector2(382, 269);
+                                            cellPosition = new Vector2(382, 269);
                                             break;
                                         case 7:
-                                            temp = new Vector2(574, 269);
+                                            cellPosition = new Vector2(574, 269);
                                             break;
                                         case 8:
-                                            temp = new Vector2(767, 269);
+                                            cellPosition = new Vector2(767, 269);
                                             break;
                                         case 9:
-                                            temp = new Vector2(964, 269);
+                                            cellPosition = new Vector2(964, 269);
                                             break;
                                         case 10:
-                                            temp = new Vector2(191, 366);
+                                            cellPosition = new Vector2(191, 366);
                                             break;
                                         case 11:
-                                            temp = new Vector2(382, 366);
+                                            cellPosition = new Vector2(382, 366);
                                             break;
                                         case 12:
-                                            temp = new Vector2(574, 366);
+                                            cellPosition = new Vector2(574, 366);
                                             break;
                                         case 13:
-                                            temp = new Vector2(767, 366);
+                                            cellPosition = new Vector2(767, 366);
                                             break;
                                         case 14:
-                                            temp = new Vector2(964, 366);
+                                            cellPosition = new Vector2(964, 366);
                                             break;
                                         case 15:
-                                            temp = new Vector2(191 + startingX, 458);
+                                            cellPosition = new Vector2(191 + startingX, 458);
                                             break;
                                         case 16:
-                                            temp = new Vector2(382 + startingX, 458);
+                                            cellPosition = new Vector2(382 + startingX, 458);
                                             break;
                                         case 17:
-                                            temp = new Vector2(574 + startingX, 458);
+                                            cellPosition = new Vector2(574 + startingX, 458);
                                             break;
                                         case 18:
-                                            temp = new Vector2(767 + startingX, 458);
+                                            cellPosition = new Vector2(767 + startingX, 458);
                                             break;
                                     }
 
-                                    temp = temp + new Vector2(2, 0);
-                                    temp = temp * new Vector2(scaleX, scaleY);
+                                    cellPosition = cellPosition + new Vector2(2, 0);
+                                    cellPosition = cellPosition * new Vector2(scaleX, scaleY);
 
                                     if (!Guide.IsTrialMode)
                                     {
                                         if (CurrentLevel < i && lockTexture != null)
                                         {
-                                            spriteBatch.Draw(lockTexture, new Rectangle((int)(temp.X + lockOffset.X * scaleX + simplifiedOffset.X), (int)(temp.Y + lockOffset.Y * scaleY + simplifiedOffset.Y), (int)(175 * scaleX), (int)(123 * scaleY)), Color.White);
+                                            spriteBatch.Draw(lockTexture, new Rectangle((int)(cellPosition.X + lockOffset.X * scaleX + simplifiedOffset.X), (int)(cellPosition.Y + lockOffset.Y * scaleY + simplifiedOffset.Y), (int)(175 * scaleX), (int)(123 * scaleY)), Color.White);
                                         }
                                     }
                                     else
@@ -1493,7 +1493,7 @@ namespace RocketXNA
 
                                         if (shouldDraw)
                                         {
-                                            spriteBatch.Draw(lockTexture, new Rectangle((int)(temp.X + lockOffset.X + simplifiedOffset.X), (int)(temp.Y + lockOffset.Y + simplifiedOffset.Y), (int)(175 * scaleX), (int)(123 * scaleY)), Color.White);
+                                            spriteBatch.Draw(lockTexture, new Rectangle((int)(cellPosition.X + lockOffset.X + simplifiedOffset.X), (int)(cellPosition.Y + lockOffset.Y + simplifiedOffset.Y), (int)(175 * scaleX), (int)(123 * scaleY)), Color.White);
                                         }
                                     }
                                 }

@@ -722,47 +722,47 @@ namespace RocketXNA
                                                 switch ( levelData[i].Substring( j, 1 ) )
                                                 {
                                                     case "D":
-                                                        Enemy enemy = new Enemy( 11 );
-                                                        enemy.xDir = -1;
-                                                        enemy.yDir = 0;
-                                                        enemy.Position = pos;
-                                                        enemies.Add( enemy );
+                                                        Enemy leftEnemy = new Enemy( 11 );
+                                                        leftEnemy.xDir = -1;
+                                                        leftEnemy.yDir = 0;
+                                                        leftEnemy.Position = pos;
+                                                        enemies.Add( leftEnemy );
                                                         break;
                                                     case "E":
-                                                        Enemy enemy_ = new Enemy( 11 );
-                                                        enemy_.xDir = 1;
-                                                        enemy_.yDir = 0;
-                                                        enemy_.Position = pos;
-                                                        enemies.Add( enemy_ );
+                                                        Enemy rightEnemy = new Enemy( 11 );
+                                                        rightEnemy.xDir = 1;
+                                                        rightEnemy.yDir = 0;
+                                                        rightEnemy.Position = pos;
+                                                        enemies.Add( rightEnemy );
                                                         break;
                                                     case "F":
-                                                        Enemy enemy__ = new Enemy( 11 );
-                                                        enemy__.xDir = 0;
-                                                        enemy__.yDir = -1;
-                                                        enemy__.Position = pos;
-                                                        enemies.Add( enemy__ );
+                                                        Enemy upEnemy = new Enemy( 11 );
+                                                        upEnemy.xDir = 0;
+                                                        upEnemy.yDir = -1;
+                                                        upEnemy.Position = pos;
+                                                        enemies.Add( upEnemy );
                                                         break;
                                                     case "G":
-                                                        Enemy enemy___ = new Enemy( 11 );
-                                                        enemy___.xDir = 0;
-                                                        enemy___.yDir = 1;
-                                                        enemy___.Position = pos;
-                                                        enemies.Add( enemy___ );
+                                                        Enemy downEnemy = new Enemy( 11 );
+                                                        downEnemy.xDir = 0;
+                                                        downEnemy.yDir = 1;
+                                                        downEnemy.Position = pos;
+                                                        enemies.Add( downEnemy );
                                                         break;
                                                     case "H":
-                                                        Enemy enemy____ = new Enemy( 11 );
-                                                        enemy____.xDir = 0;
-                                                        enemy____.yDir = 0;
-                                                        enemy____.Position = pos;
-                                                        enemies.Add( enemy____ );
+                                                        Enemy stillEnemy = new Enemy( 11 );
+                                                        stillEnemy.xDir = 0;
+                                                        stillEnemy.yDir = 0;
+                                                        stillEnemy.Position = pos;
+                                                        enemies.Add( stillEnemy );
                                                         break;
                                                     case "X":
-                                                        Enemy enemy_____ = new Enemy( 0 );
-                                                        enemy_____.xDir = 0;
-                                                        enemy_____.yDir = 0;
-                                                        enemy_____.Position = pos;
-                                                        enemy_____.Scale = 0.5F;
-                                                        enemies.Add( enemy_____ );
+                                                        Enemy pointerTarget = new Enemy( 0 );
+                                                        pointerTarget.xDir = 0;
+                                                        pointerTarget.yDir = 0;
+                                                        pointerTarget.Position = pos;
+                                                        pointerTarget.Scale = 0.5F;
+                                                        enemies.Add( pointerTarget );
                                                         break;
                                                     default:
                                                         break;
@@ -1008,34 +1008,34 @@ namespace RocketXNA
                                                 switch ( levelData[i].Substring( j, 1 ) )
                                                 {
                                                     case "0":
-                                                        Powerup new_powerup = new Powerup( 0 );
-                                                        new_powerup.Position = new Vector2( pos.X + 16, pos.Y + 16 );;
-                                                        new_powerup.Scale = 0.5f;
-                                                        powerups.Add( new_powerup );
+                                                        Powerup shieldPowerup = new Powerup( 0 );
+                                                        shieldPowerup.Position = new Vector2( pos.X + 16, pos.Y + 16 );
+                                                        shieldPowerup.Scale = 0.5f;
+                                                        powerups.Add( shieldPowerup );
                                                         break;
                                                     case "1":
-                                                        Powerup new_powerup_ = new Powerup( 1 );
-                                                        new_powerup_.Position = new Vector2( pos.X + 16, pos.Y + 16 ); ;
-                                                        new_powerup_.Scale = 0.5f;
-                                                        powerups.Add( new_powerup_ );
+                                                        Powerup cashPowerup = new Powerup( 1 );
+                                                        cashPowerup.Position = new Vector2( pos.X + 16, pos.Y + 16 );
+                                                        cashPowerup.Scale = 0.5f;
+                                                        powerups.Add( cashPowerup );
                                                         break;
                                                     case "2":
-                                                        Powerup new_powerup__ = new Powerup( 2 );
-                                                        new_powerup__.Position = new Vector2( pos.X + 16, pos.Y + 16 ); ;
-                                                        new_powerup__.Scale = 0.5f;
-                                                        powerups.Add( new_powerup__ );
+                                                        Powerup speedPowerup = new Powerup( 2 );
+                                                        speedPowerup.Position = new Vector2( pos.X + 16, pos.Y + 16 );
+                                                        speedPowerup.Scale = 0.5f;
+                                                        powerups.Add( speedPowerup );
                                                         break;
                                                     case "3":
-                                                        Powerup new_powerup___ = new Powerup( 3 );
-                                                        new_powerup___.Position = new Vector2( pos.X + 16, pos.Y + 16 ); ;
-                                                        new_powerup___.Scale = 0.5f;
-                                                        powerups.Add( new_powerup___ );
+                                                        Powerup energyPowerup = new Powerup( 3 );
+                                                        energyPowerup.Position = new Vector2( pos.X + 16, pos.Y + 16 );
+                                                        energyPowerup.Scale = 0.5f;
+                                                        powerups.Add( energyPowerup );
                                                         break;
                                                     case "4":
-                                                        Powerup new_powerup____ = new Powerup( 4 );
-                                                        new_powerup____.Position = new Vector2( pos.X + 16, pos.Y + 16 ); ;
-                                                        new_powerup____.Scale = 0.5f;
-                                                        powerups.Add( new_powerup____ );
+                                                        Powerup lifePowerup = new Powerup( 4 );
+                                                        lifePowerup.Position = new Vector2( pos.X + 16, pos.Y + 16 );
+                                                        lifePowerup.Scale = 0.5f;
+                                                        powerups.Add( lifePowerup );
                                                         break;
                                                     default:
                                                         break;
