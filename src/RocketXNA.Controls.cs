@@ -54,7 +54,7 @@ namespace RocketXNA
             {
                 if (Controller_Counter > 0)
                 {
-                    Controller_Counter -= SafeAreaPortion;
+                    Controller_Counter -= 0.05f;
                     if (currentGamePadState[(int)controllingPlayer[0]].IsConnected && rumbleON)
                         GamePad.SetVibration(controllingPlayer[0], Controller_LeftAmt, Controller_RightAmt);
                 }
@@ -656,7 +656,7 @@ namespace RocketXNA
 
                                 time = gameTime.TotalGameTime.TotalSeconds;
                                 pulsate = (float)Math.Sin(time * 6) + 1;
-                                mainMenuSelectionScale = textscale + pulsate * SafeAreaPortion;
+                                mainMenuSelectionScale = textscale + pulsate * 0.05f;
                                 minChoice = 0;
                                 maxChoice = 2;
 
@@ -1056,7 +1056,7 @@ namespace RocketXNA
 
                                 time = gameTime.TotalGameTime.TotalSeconds;
                                 pulsate = (float)Math.Sin(time * 6) + 1;
-                                mainMenuSelectionScale = textscale + pulsate * SafeAreaPortion;
+                                mainMenuSelectionScale = textscale + pulsate * 0.05f;
 
                                 #region Menu Controls
                                 if (currentGamePadState[(int)controllingPlayer[0]].ThumbSticks.Left.Y < 0 &&
@@ -1187,7 +1187,7 @@ namespace RocketXNA
 
                                 time = gameTime.TotalGameTime.TotalSeconds;
                                 pulsate = (float)Math.Sin(time * 6) + 1;
-                                mainMenuSelectionScale = textscale + pulsate * SafeAreaPortion;
+                                mainMenuSelectionScale = textscale + pulsate * 0.05f;
 
                                 #region Menu Controls
                                 if (currentGamePadState[(int)controllingPlayer[0]].ThumbSticks.Left.Y < 0 &&
@@ -1277,7 +1277,7 @@ namespace RocketXNA
 
                                 time = gameTime.TotalGameTime.TotalSeconds;
                                 pulsate = (float)Math.Sin(time * 6) + 1;
-                                mainMenuSelectionScale = textscale + pulsate * SafeAreaPortion;
+                                mainMenuSelectionScale = textscale + pulsate * 0.05f;
 
                                 #region Menu Controls
                                 if (currentGamePadState[(int)controllingPlayer[0]].ThumbSticks.Left.Y < 0 &&
@@ -1708,7 +1708,7 @@ namespace RocketXNA
 
                                 time = gameTime.TotalGameTime.TotalSeconds;
                                 pulsate = (float)Math.Sin(time * 6) + 1;
-                                mainMenuSelectionScale = textscale + pulsate * SafeAreaPortion;
+                                mainMenuSelectionScale = textscale + pulsate * 0.05f;
 
                                 #region Menu Controls
                                 if (currentGamePadState[(int)controllingPlayer[0]].ThumbSticks.Left.Y < 0 &&
@@ -1864,7 +1864,7 @@ namespace RocketXNA
 
                                     time = gameTime.TotalGameTime.TotalSeconds;
                                     pulsate = (float)Math.Sin(time * 6) + 1;
-                                    mainMenuSelectionScale = textscale + pulsate * SafeAreaPortion;
+                                    mainMenuSelectionScale = textscale + pulsate * 0.05f;
 
                                     #region Menu Controls
                                     if (currentGamePadState[(int)controllingPlayer[0]].ThumbSticks.Left.Y < 0 &&
@@ -2083,7 +2083,7 @@ namespace RocketXNA
 
                                 time = gameTime.TotalGameTime.TotalSeconds;
                                 pulsate = (float)Math.Sin(time * 6) + 1;
-                                mainMenuSelectionScale = textscale + pulsate * SafeAreaPortion;
+                                mainMenuSelectionScale = textscale + pulsate * 0.05f;
 
                                 #region Menu Controls
                                 if (currentGamePadState[(int)controllingPlayer[0]].ThumbSticks.Left.Y < 0 &&
@@ -2131,7 +2131,7 @@ namespace RocketXNA
 
                                 time = gameTime.TotalGameTime.TotalSeconds;
                                 pulsate = (float)Math.Sin(time * 6) + 1;
-                                mainMenuSelectionScale = textscale + pulsate * SafeAreaPortion;
+                                mainMenuSelectionScale = textscale + pulsate * 0.05f;
 
                                 #region Menu Controls
                                 if (currentGamePadState[(int)controllingPlayer[0]].ThumbSticks.Left.Y < 0 &&

@@ -261,7 +261,7 @@ namespace RocketXNA
             {
                 if ( loadingTicks < 3.0f )
                 {
-                    loadingTicks += SafeAreaPortion;
+                    loadingTicks += 0.05f;
                 }
                 else
                 {
@@ -506,9 +506,9 @@ namespace RocketXNA
                                 if ( Checkpoint_Counter <= 0 )
                                 {
                                     if ( currentScrollSpeed < baseScrollSpeed )
-                                    { currentScrollSpeed += SafeAreaPortion; }
+                                    { currentScrollSpeed += 0.05f; }
                                     if ( currentScrollSpeed > baseScrollSpeed )
-                                    { currentScrollSpeed -= SafeAreaPortion; }
+                                    { currentScrollSpeed -= 0.05f; }
 
                                     currentScrollSpeed = MathHelper.Clamp( currentScrollSpeed, 0.5f,
                                                                                 baseScrollSpeed * 4 );
