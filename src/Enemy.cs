@@ -221,12 +221,12 @@ namespace RocketXNA
                 damageTimer -= elapsed;
 
             #region Movement
-            if (enemyType == 1 && RocketXNA.players.Count > 0)
+            if (enemyType == (byte)RocketXNA.enemyTypes.blueFast && RocketXNA.players.Count > 0)
             {
                 //head for the player
                 xDir = (RocketXNA.players[0].Position.X < Position.X) ? -1 : 1;
             }
-            if (enemyType == 3)
+            if (enemyType == (byte)RocketXNA.enemyTypes.greenSpinner)
             {
                 Rotation += 4 * elapsed;
             }
@@ -296,7 +296,7 @@ namespace RocketXNA
             {
                 currentMode = (segments.Count > 0) ? enemyModes.Invincible : enemyModes.Normal;
             }
-            else if (enemyType == 10)
+            else if (enemyType == (byte)RocketXNA.enemyTypes.RedfinalBoss)
             {
                 modeTimer += elapsed;
                 currentMode = (modeTimer % 8 >= 6) ? enemyModes.Normal : enemyModes.Invincible;

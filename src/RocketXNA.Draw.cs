@@ -111,23 +111,23 @@ namespace RocketXNA
                                                     switch (CurrentLevel + 1)
                                                     {
                                                         //Redox (3)
-                                                        case 9:
+                                                        case (int)levels.Level9:
                                                             farPlaneIndex = 1;
                                                             break;
                                                         //Uranus (4)
-                                                        case 10:
+                                                        case (int)levels.Level10:
                                                             farPlaneIndex = 1;
                                                             break;
                                                         //Saturn
-                                                        case 11:
+                                                        case (int)levels.Level11:
                                                             farPlaneIndex = 1;
                                                             break;
                                                         //Kapitol (6)
-                                                        case 14:
+                                                        case (int)levels.Level14:
                                                             farPlaneIndex = 2;
                                                             break;
                                                         //Zeet (7)
-                                                        case 15:
+                                                        case (int)levels.Level15:
                                                             farPlaneIndex = 2;
                                                             break;
                                                     }
@@ -453,7 +453,7 @@ namespace RocketXNA
                                             switch (enemy.enemyType)
                                             {
                                                 //Player specific enemy
-                                                case (byte)1:
+                                                case (byte)enemyTypes.blueFast:
                                                     //Moving down
                                                     if (enemy.yDir == -1)
                                                     {

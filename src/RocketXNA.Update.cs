@@ -115,7 +115,7 @@ namespace RocketXNA
             {
                 cannotPurchaseTimer -= 0.5f * elapsed;
             }
-            if ( CurrentGameState == 0 && curStory != null )
+            if ( CurrentGameState == GameState.Play && curStory != null )
             {
                 curStory = null;
             }
@@ -863,7 +863,7 @@ namespace RocketXNA
                                     /* Add a ring of particles to draw attention to bosses */
                                     switch ( enemies[i].enemyType )
                                     {
-                                        case 4: // Triangle Boss
+                                        case ( byte )enemyTypes.redBoss: // Triangle Boss
                                             {
                                                 explosion_ = new ExplosionParticleSystem( enemies[i].Position,
                                                                             ExplosionParticleSystem.particleSystemType.explosion_large );
@@ -871,7 +871,7 @@ namespace RocketXNA
                                                 particleSystems.Add( explosion_ );
                                                 break;
                                             }
-                                        case 5: // Square Boss
+                                        case ( byte )enemyTypes.greenBoss: // Square Boss
                                             {
                                                 explosion_ = new ExplosionParticleSystem( enemies[i].Position,
                                                                             ExplosionParticleSystem.particleSystemType.explosion_large );
@@ -879,7 +879,7 @@ namespace RocketXNA
                                                 particleSystems.Add( explosion_ );
                                                 break;
                                             }
-                                        case 6: // Pentagon Boss
+                                        case ( byte )enemyTypes.purpleBoss: // Pentagon Boss
                                             {
                                                 explosion_ = new ExplosionParticleSystem( enemies[i].Position,
                                                                             ExplosionParticleSystem.particleSystemType.explosion_large );
@@ -887,7 +887,7 @@ namespace RocketXNA
                                                 particleSystems.Add( explosion_ );
                                                 break;
                                             }
-                                        case 10: // Hexagon Boss
+                                        case ( byte )enemyTypes.RedfinalBoss: // Hexagon Boss
                                             {
                                                 explosion_ = new ExplosionParticleSystem( enemies[i].Position,
                                                                             ExplosionParticleSystem.particleSystemType.explosion_large );

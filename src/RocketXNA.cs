@@ -78,7 +78,7 @@ namespace RocketXNA
 
         double time = 0.0;
         float pulsate = 0.0f;
-        float mainMenuSelectionScale = 1.6664063f;
+        float mainMenuSelectionScale = textscale;
         #endregion
         #region Story
 

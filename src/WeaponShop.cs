@@ -81,7 +81,7 @@ namespace RocketXNA
 
                 //Value corresponds to respective value of the Weapon_Type enum in the Bullet class
                 ShopSelectionType = new int[] { 14, 1, 2, 4, 11,
-                /*Custom items*/1004, 1000, 1001, 1002, 1003
+                /*Custom items*/(int)Shop_Special_Item.Weapon_Energy, (int)Shop_Special_Item.Shield_Weak, (int)Shop_Special_Item.Shield_Medium, (int)Shop_Special_Item.Shield_Strong, (int)Shop_Special_Item.Extra_Ship
                 };
 
 
@@ -156,7 +156,7 @@ namespace RocketXNA
                     //Locked if player already has same shield
                     switch (shopSelectionType[i])
                     {
-                        case 1000:
+                        case (int)Shop_Special_Item.Shield_Weak:
                             if(player.currentShield >= 1 || shopSelectionCost[i] > player.Cash)
                             {
                                 shopSelectionLocked[i] = true;
@@ -166,7 +166,7 @@ namespace RocketXNA
                                 shopSelectionLocked[i] = false;
                             }
                             break;
-                        case 1001:
+                        case (int)Shop_Special_Item.Shield_Medium:
                             if (player.currentShield >= 2 || shopSelectionCost[i] > player.Cash)
                             {
                                 shopSelectionLocked[i] = true;
@@ -176,7 +176,7 @@ namespace RocketXNA
                                 shopSelectionLocked[i] = false;
                             }
                             break;
-                        case 1002:
+                        case (int)Shop_Special_Item.Shield_Strong:
                             if (player.currentShield >= 3 || shopSelectionCost[i] > player.Cash)
                             {
                                 shopSelectionLocked[i] = true;

@@ -17,7 +17,7 @@ namespace RocketXNA
 
         public void DecreaseShields(float percent)
         {
-            float value = 15 * (percent / 100.0f);
+            float value = MaxHealth * (percent / 100.0f);
             Health -= value;
             Health = MathHelper.Clamp(Health, 0, MaxHealth);
         }
