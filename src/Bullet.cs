@@ -253,7 +253,7 @@ namespace RocketXNA
             {
                 if (bombTimer > 0)
                 {
-                    bombTimer -= (float)0.1;
+                    bombTimer -= 0.1f;
                 }
                 else
                 {

@@ -360,8 +360,8 @@ namespace RocketXNA
                                 p.rect = CalculateBoundingRectangle(
                                 new Rectangle(0,
                                 0,
-                                (int)sprites[p.SpriteRef].texture.Width,
-                                (int)sprites[p.SpriteRef].texture.Height),
+                                sprites[p.SpriteRef].texture.Width,
+                                sprites[p.SpriteRef].texture.Height),
                                 p.transform);
                                 #region Shields
                                 float shieldProtection;
@@ -429,7 +429,7 @@ namespace RocketXNA
                                                     j--;
                                                 }
 
-                                                GamePadState gs = GamePad.GetState((PlayerIndex)controllingPlayer[0]);
+                                                GamePadState gs = GamePad.GetState(controllingPlayer[0]);
                                                 if (gs.IsConnected)
                                                     RumbleController(0.6f, 0.7f, 1.0f);
 
@@ -555,7 +555,7 @@ namespace RocketXNA
                                     ExplosionParticleSystem explosion = new ExplosionParticleSystem(p.Position, ExplosionParticleSystem.particleSystemType.small_cluster);
                                     particleSystems.Add(explosion);
 
-                                    if (GamePad.GetState((PlayerIndex)controllingPlayer[0]).IsConnected)
+                                    if (GamePad.GetState(controllingPlayer[0]).IsConnected)
                                         RumbleController(0.8f, 0.6f, 4.0f);
 
                                     if (currentLevelType == levelType.Scrolling)
@@ -1756,7 +1756,7 @@ namespace RocketXNA
                                         if (sfxON)
                                             Sounds.PlaySound("click_2");
 
-                                        MediaPlayer.Volume = ((float)musicVolume * 0.01f);
+                                        MediaPlayer.Volume = (musicVolume * 0.01f);
                                     }
                                 }
 
@@ -1775,7 +1775,7 @@ namespace RocketXNA
                                         if (sfxON)
                                             Sounds.PlaySound("click_2");
 
-                                        MediaPlayer.Volume = ((float)musicVolume * 0.01f);
+                                        MediaPlayer.Volume = (musicVolume * 0.01f);
                                     }
                                 }
                                 #endregion

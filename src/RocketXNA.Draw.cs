@@ -25,8 +25,8 @@ namespace RocketXNA
             float wavePhase = (float)(Math.Sin(gameTime.TotalGameTime.TotalSeconds * 6f) + 1);
 
             #region UI_CHANGES
-                float scaleX = safeBounds.Width / (float)1280;
-                float scaleY = safeBounds.Height / (float)720;
+                float scaleX = safeBounds.Width / 1280f;
+                float scaleY = safeBounds.Height / 720f;
             #endregion
 
             //Get graphics device
@@ -549,10 +549,10 @@ namespace RocketXNA
                                         //Default
                                         for (int i = 0; i < players[0].Lives; i++)
                                         {
-                                            spriteBatch.Draw(sprites[players[0].SpriteRef].texture, new Rectangle(safeBounds.Left + i * sprites[players[0].SpriteRef].texture.Width, safeBounds.Top + (int)((float)ScoreFont.LineSpacing * 1.75f), ScoreFont.LineSpacing, ScoreFont.LineSpacing),
+                                            spriteBatch.Draw(sprites[players[0].SpriteRef].texture, new Rectangle(safeBounds.Left + i * sprites[players[0].SpriteRef].texture.Width, safeBounds.Top + (int)(ScoreFont.LineSpacing * 1.75f), ScoreFont.LineSpacing, ScoreFont.LineSpacing),
                                             Color.Black);
 
-                                            spriteBatch.Draw(sprites[players[0].SpriteRef].texture, new Rectangle(safeBounds.Left + i * sprites[players[0].SpriteRef].texture.Width, safeBounds.Top + (int)((float)ScoreFont.LineSpacing * 1.75f), ScoreFont.LineSpacing + 2, ScoreFont.LineSpacing + 2),
+                                            spriteBatch.Draw(sprites[players[0].SpriteRef].texture, new Rectangle(safeBounds.Left + i * sprites[players[0].SpriteRef].texture.Width, safeBounds.Top + (int)(ScoreFont.LineSpacing * 1.75f), ScoreFont.LineSpacing + 2, ScoreFont.LineSpacing + 2),
                                             Color.White);
                                         }
                                     }

@@ -273,7 +273,7 @@ namespace RocketXNA
             #region convenience stuff
             if ( players[0].shotsFired > 0 && players[0].shotsMissed > 0 )
             {
-                players[0].shotPercentage = ( int )( ( ( float )players[0].shotsFired - ( float )players[0].shotsMissed ) / ( float )players[0].shotsFired * 100.0f );
+                players[0].shotPercentage = ( int )( ( ( float )players[0].shotsFired - players[0].shotsMissed ) / players[0].shotsFired * 100.0f );
             }
             else
             {
@@ -934,7 +934,7 @@ namespace RocketXNA
                                             default: break;
                                         }
                                         /* Every once in a while, make a powerup */
-                                        if ( ( random.NextDouble() < (float)0.1 ) &&
+                                        if ( ( random.NextDouble() < 0.1f ) &&
                                             ( ( spawnChance == false && ( ( numberOfenemiesThisStage - numberOfenemiesKilled ) > 1 ) ) ||
                                             ( spawnChance == true ) ) )
                                         {
@@ -1050,7 +1050,7 @@ namespace RocketXNA
                                     /* Spawn a heal if the player needs one  */
                                     if ( powerups.Count < 5 && timeSinceLastPowerup > 300 )
                                     {
-                                        if ( ( random.NextDouble() < (float)0.1 ) )
+                                        if ( ( random.NextDouble() < 0.1f ) )
                                         {
                                             Powerup new_powerup = new Powerup( 0 );
 

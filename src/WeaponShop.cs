@@ -213,8 +213,8 @@ namespace RocketXNA
             sb.Draw(background, safeBounds, Color.White);
 
             //consider size of image
-            float x = (float)(safeBounds.Width / 2 + safeBounds.X) - (96 * scale.X) / 2;
-            float y = (float)(safeBounds.Height / 2 + safeBounds.Y) - (288 * scale.Y) / 2;
+            float x = (safeBounds.Width / 2 + safeBounds.X) - (96 * scale.X) / 2;
+            float y = (safeBounds.Height / 2 + safeBounds.Y) - (288 * scale.Y) / 2;
 
             imagePos = new Vector2(x, y);
 
@@ -238,8 +238,8 @@ namespace RocketXNA
                         Color.White);
             }
 
-            x = (float)(safeBounds.Width / 2 + safeBounds.X) - (96 * scale.X) / 2;
-            y = (float)(safeBounds.Height / 2 + safeBounds.Y) - (288 * scale.Y) / 2;
+            x = (safeBounds.Width / 2 + safeBounds.X) - (96 * scale.X) / 2;
+            y = (safeBounds.Height / 2 + safeBounds.Y) - (288 * scale.Y) / 2;
 
             imagePos = new Vector2(x, y);
             sb.Draw(sprites[shopSelectionsTextures[curSelection]].texture, new Rectangle((int)imagePos.X, (int)imagePos.Y, (int)(96 * scale.X), (int)(96 * scale.Y)), Color.White);
