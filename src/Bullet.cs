@@ -186,7 +186,6 @@ namespace RocketXNA
                 case 11:
                     {
                         name = @"Bomb1";
-                        Random r = new Random();
                         Speed = 2f;
                         Strength = 45;
                         SpriteRef = 36;

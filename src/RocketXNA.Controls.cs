@@ -20,7 +20,6 @@ namespace RocketXNA
         {
             shipTurningLeft = false;
             shipTurningRight = false;
-            float deltaTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
             currentGamePadState = new GamePadState[] {
                 GamePad.GetState(PlayerIndex.One),	    // player 1
                 GamePad.GetState(PlayerIndex.Two),	    // player 2
@@ -429,8 +428,7 @@ namespace RocketXNA
                                                     j--;
                                                 }
 
-                                                GamePadState gs = GamePad.GetState(controllingPlayer[0]);
-                                                if (gs.IsConnected)
+                                                if (GamePad.GetState(controllingPlayer[0]).IsConnected)
                                                     RumbleController(0.6f, 0.7f, 1.0f);
 
                                                 p.damageTimer = 0.2f;
@@ -1587,7 +1585,7 @@ namespace RocketXNA
                                 {
                                     // move scroll text down
                                     if (offsetY < (50 * ScoreFont.LineSpacing))
-                                        offsetY += (menuScrollSpeed * deltaTime);
+                                        offsetY += (menuScrollSpeed * elapsed);
                                     else
                                         offsetY = (50 * ScoreFont.LineSpacing);
                                 }
@@ -1599,7 +1597,7 @@ namespace RocketXNA
                                 {
                                     // move scroll text up
                                     if (offsetY > 0)
-                                        offsetY -= (menuScrollSpeed * deltaTime);
+                                        offsetY -= (menuScrollSpeed * elapsed);
                                     else
                                         offsetY = 0;
                                 }

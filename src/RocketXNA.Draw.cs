@@ -1329,9 +1329,7 @@ namespace RocketXNA
 
                                 Vector2 lockOffset = new Vector2(-23, -20);
 
-                                Vector2 simplifiedOffset = new Vector2();
-
-                                simplifiedOffset = new Vector2(62, 37);
+                                Vector2 simplifiedOffset = new Vector2(62, 37);
 
                                 Vector2 sel = new Vector2();
 

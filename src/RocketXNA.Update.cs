@@ -43,8 +43,7 @@ namespace RocketXNA
                 canViewGlobalScores = CanPlayerViewLiveScores( controllingPlayer[0] );
             }
 
-            float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            Controls(gameTime, elapsedTime);
+            Controls(gameTime, elapsed);
 
             /* Nothing else runs while the splash screen is up */
             if ( CurrentGameState == GameState.SplashScreen )
@@ -174,8 +173,7 @@ namespace RocketXNA
                                 {
                                     StorageContainer container = deviceManager.Device.EndOpenContainer( asyncResult );
 
-                                    StageProgressionData stage = new StageProgressionData();
-                                    stage = LoadProgressionSettings( container );
+                                    StageProgressionData stage = LoadProgressionSettings( container );
                                     CurrentLevel = stage.currentStage;
                                     currentUnlockedStage = stage.currentStage;
                                     container.Dispose();

@@ -467,128 +467,48 @@ namespace RocketXNA
 
         #region Credits
 
-            string creditLine = "";
-            _credits.Add(creditLine);
+            _credits.Add("");
+            _credits.Add("- Programming -");
+            _credits.Add("");
+            _credits.Add("Mike Talleria");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("- Graphics -");
+            _credits.Add("");
+            _credits.Add("Mike Talleria");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("- Sound FX -");
+            _credits.Add("");
+            _credits.Add("Mike Talleria");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("- Music -");
+            _credits.Add("");
+            _credits.Add("Mike Talleria");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("Selverel 2014");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("Check us out on facebook:");
+            _credits.Add("");
+            _credits.Add("facebook.com/SelverelOnline");
+            _credits.Add("");
+            _credits.Add("Become a fan and check out all of");
+            _credits.Add("our games and more!");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("");
 
-            creditLine = "- Programming -";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "Mike Talleria";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "- Graphics -";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "Mike Talleria";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "- Sound FX -";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "Mike Talleria";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "- Music -";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "Mike Talleria";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "Selverel 2014";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "Check us out on facebook:";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "facebook.com/SelverelOnline";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "Become a fan and check out all of";
-            _credits.Add(creditLine);
-
-            creditLine = "our games and more!";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-
-            creditLine = "Follow us on twitter: @selverelindie";
-            _credits.Add(creditLine);
-
-            creditLine = "To get the latest news and updates!";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
-
-            creditLine = "Thanks for playing!";
-            _credits.Add(creditLine);
-
-            creditLine = "";
-            _credits.Add(creditLine);
+            _credits.Add("Follow us on twitter: @selverelindie");
+            _credits.Add("To get the latest news and updates!");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("");
+            _credits.Add("Thanks for playing!");
+            _credits.Add("");
 
 
         #endregion

@@ -98,8 +98,6 @@ namespace RocketXNA
         //straightforward
         public void Update(float elapsed, Player player)
         {
-            Vector2 scale = new Vector2((float)RocketXNA.safeBounds.Width / 853, (float)RocketXNA.safeBounds.Height / 480);
-
             if (moneyRed > 0)
             {
                 moneyRed -= 0.5f * elapsed;
