@@ -845,7 +845,7 @@ namespace RocketXNA
                                     }
                                     else
                                     {
-                                        timeSinceLastTick += (1 * elapsed);
+                                        timeSinceLastTick += elapsed;
                                     }
                                 }
 

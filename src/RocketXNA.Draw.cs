@@ -24,10 +24,8 @@ namespace RocketXNA
         {
             float wavePhase = (float)(Math.Sin(gameTime.TotalGameTime.TotalSeconds * 6f) + 1);
 
-            #region UI_CHANGES
-                float scaleX = safeBounds.Width / 1280f;
-                float scaleY = safeBounds.Height / 720f;
-            #endregion
+            float scaleX = safeBounds.Width / 1280f;
+            float scaleY = safeBounds.Height / 720f;
 
             //Get graphics device
             GraphicsDevice device = graphics.GraphicsDevice;

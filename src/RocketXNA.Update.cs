@@ -1170,7 +1170,7 @@ namespace RocketXNA
 
                             if ( Checkpoint_Counter > 0 )
                             {
-                                Checkpoint_Counter -= ( 1 * elapsed );
+                                Checkpoint_Counter -= elapsed;
 
                                 Checkpoint_Counter = MathHelper.Clamp( Checkpoint_Counter, 0, 5 );
                                 switch ( ( int )Checkpoint_Counter )
